@@ -1,0 +1,175 @@
+// Stand-in for the Unity engine: UI, events, the event system, purchasing products and the Android Java bridge.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T>(T value);
+
+	[Serializable]
+	public class UnityEvent
+	{
+		readonly List<UnityAction> listeners = new List<UnityAction>();
+		public void AddListener(UnityAction a) { listeners.Add(a); }
+		public void RemoveListener(UnityAction a) { listeners.Remove(a); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T>
+	{
+		readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
+		public void AddListener(UnityAction<T> a) { listeners.Add(a); }
+		public void RemoveListener(UnityAction<T> a) { listeners.Remove(a); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke(T value) { foreach (UnityAction<T> a in listeners.ToList()) a(value); }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class EventSystem : MonoBehaviour
+	{
+		public static EventSystem current { get { return Object.FindObjectOfType<EventSystem>(); } }
+	}
+
+	public class PointerEventData
+	{
+		public Vector2 position;
+		public int pointerId;
+	}
+
+	public interface IEventSystemHandler { }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+}
+
+namespace UnityEngine.UI
+{
+	public class CanvasRenderer : Component
+	{
+		float alpha = 1f;
+		public void SetAlpha(float a) { alpha = a; }
+		public float GetAlpha() { return alpha; }
+	}
+
+	public class Graphic : MonoBehaviour
+	{
+		public Color color = Color.white;
+		public bool raycastTarget = true;
+
+		/// <summary>The fade is not drawn: its target alpha is set on the canvas renderer at once.</summary>
+		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+		{
+			GetComponent<CanvasRenderer>()?.SetAlpha(alpha);
+		}
+	}
+
+	public class Text : Graphic
+	{
+		public string text = "";
+	}
+
+	public class Image : Graphic { }
+
+	public class Selectable : MonoBehaviour
+	{
+		public bool interactable = true;
+	}
+
+	public class Button : Selectable
+	{
+		public UnityEvent onClick = new UnityEvent();
+
+		/// <summary>What the event system does when the button is clicked.</summary>
+		public void Press()
+		{
+			if (interactable && isActiveAndEnabled) onClick.Invoke();
+		}
+	}
+
+	public class Toggle : Selectable
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool> { }
+
+		bool on;
+		public ToggleEvent onValueChanged = new ToggleEvent();
+
+		public bool isOn
+		{
+			get { return on; }
+			set
+			{
+				if (on == value) return;
+				on = value;
+				onValueChanged.Invoke(value);
+			}
+		}
+	}
+
+	public class Canvas : Behaviour { }
+}
+
+namespace UnityEngine.Purchasing
+{
+	public class ProductMetadata
+	{
+		public decimal localizedPrice;
+		public string isoCurrencyCode;
+		public string localizedPriceString;
+		public string localizedTitle;
+	}
+
+	public class Product
+	{
+		public string id;
+		public ProductMetadata metadata;
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>Calls into the device's Java side reach the replacement class registered for the Java class name.</summary>
+	public class AndroidJavaObject : IDisposable
+	{
+		public static readonly Dictionary<string, Func<string, object[], object>> Plugins = new Dictionary<string, Func<string, object[], object>>();
+		protected readonly string className;
+
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+
+		object Send(string method, object[] args)
+		{
+			if (Plugins.TryGetValue(className, out Func<string, object[], object> plugin)) return plugin(method, args);
+			Debug.LogWarning("AndroidJavaObject: no Java class " + className);
+			return null;
+		}
+
+		public void Call(string method, params object[] args) { Send(method, args); }
+		public T Call<T>(string method, params object[] args) { return Convert<T>(Send(method, args)); }
+		public void CallStatic(string method, params object[] args) { Send(method, args); }
+		public T CallStatic<T>(string method, params object[] args) { return Convert<T>(Send(method, args)); }
+		public T Get<T>(string field) { return GetStatic<T>(field); }
+
+		/// <summary>A Java object field (such as the current activity) is handed out as an object named after it.</summary>
+		public T GetStatic<T>(string field)
+		{
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(className + "." + field);
+			return Convert<T>(Send("get:" + field, new object[0]));
+		}
+
+		static T Convert<T>(object o) { return o == null ? default(T) : (T)o; }
+
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}
