@@ -109,6 +109,17 @@ public static class AnimationExtentions
         gameObject.StartCoroutine(RemoveParticlesAfterDeath());
     }
 
+    public static void WaitForSecondsAndRun<T>(this T gameObject, float seconds, System.Action action) where T : MonoBehaviour
+    {
+        gameObject.StartCoroutine(WaitForSecondsAndRunCoroutine(seconds, action));
+    }
+
+    static IEnumerator WaitForSecondsAndRunCoroutine(float seconds, System.Action action)
+    {
+        yield return new WaitForSeconds(seconds);
+        action();
+    }
+
     static IEnumerator RemoveParticlesAfterDeath()
     {
         if (particles == null)

@@ -26,4 +26,14 @@ public class CharacterPhoto : MonoBehaviour {
 		startRotation = transform.localRotation.eulerAngles;
 	}
 
+	/// <summary>
+	/// Stops the emission of the photo's particle systems, inactive ones included.
+	/// </summary>
+	public void disableFur () {
+		foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true)) {
+			ParticleSystem.EmissionModule em = ps.emission;
+			em.enabled = false;
+		}
+	}
+
 }

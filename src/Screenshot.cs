@@ -4,8 +4,22 @@ using UnityEngine;
 
 public class Screenshot : MonoBehaviour
 {
+	/// <summary>
+	/// Asks the Android gallery plugin to let the user pick a picture. The plugin answers by
+	/// sending the picture's file path to DidSelectPhoto on the named object.
+	/// </summary>
 	public static void LoadImageFromPhotoRoll(string gameObjectName)
 	{
+		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		{
+			using (AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+			{
+				using (AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("com.draletra.plugin.AndroidGallery"))
+				{
+					androidJavaClass2.CallStatic("PickPhoto", androidJavaObject, gameObjectName, "DidSelectPhoto");
+				}
+			}
+		}
 	}
 
 	public static void SaveScreenshot(RenderTexture renderTexture)

@@ -321,6 +321,7 @@ public class StartScreenController : MonoBehaviour
 
     void showTelvelixNews()
     {
+        tocanews = StartCoroutine(ShowTelvelixNewsAfterDelay(1f));
     }
 
     void hideTelvelixNews()

@@ -27,7 +27,7 @@ public class ToolBlowdry : ToolImplementation {
 			PlayIdleAnimation();
 			positionOffset = Vector3.zero;
 			
-			character.toolSounds.blowDry.Stop ();
+			c.toolSounds.blowDry.Stop ();
 		}
 	}
 	
@@ -45,17 +45,17 @@ public class ToolBlowdry : ToolImplementation {
 		Vector3 mPosition = mousePosition + positionOffset;
 
 		
-		for (int i = 0; i < character.hairCount; i++) {
-			Blowdry(mPosition, character.hairs[i], dt);
+		for (int i = 0; i < c.hairCount; i++) {
+			Blowdry(mPosition, c.hairs[i], dt);
 		}
 		
 		PositionParticleSystems(mousePosition);
 		
-		character.characterAnimation.PlayHairDryerAnimation();
+		c.characterAnimation.PlayHairDryerAnimation();
 
-		character.toolSounds.PlayBlowDry ();
+		c.toolSounds.PlayBlowDry ();
 
-		character.hairUpdates = 10;
+		c.hairUpdates = 10;
 		
 	}
 	
@@ -111,11 +111,11 @@ public class ToolBlowdry : ToolImplementation {
 		Vector3 directionVector;
 		// Farther than 0.2 from the head, the particles aim from the finger at a low rate. Close
 		// to the head, they aim from a jittered point at a higher rate.
-		if (Vector2.Distance(new Vector2(mousePosition.x, mousePosition.y), new Vector2(character.headCollider.transform.position.x, character.headCollider.transform.position.y)) > 0.2f) {
-			directionVector = character.headCollider.transform.position - mousePosition;
+		if (Vector2.Distance(new Vector2(mousePosition.x, mousePosition.y), new Vector2(c.headCollider.transform.position.x, c.headCollider.transform.position.y)) > 0.2f) {
+			directionVector = c.headCollider.transform.position - mousePosition;
 			blowdryParticleSystem.emissionRate = 8;
 		} else {
-			directionVector = character.headCollider.transform.position - position;
+			directionVector = c.headCollider.transform.position - position;
 			blowdryParticleSystem.emissionRate = 20;
 		}
 		

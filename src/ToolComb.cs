@@ -18,8 +18,8 @@ public class ToolComb : ToolImplementation {
 		
 		bool didGrabOne = false;
 		
-		for (int i = 0; i < character.hairCount; i++) {
-			if (Comb(mousePosition, previousMousePosition, dt, character.hairs[i])) {
+		for (int i = 0; i < c.hairCount; i++) {
+			if (Comb(mousePosition, previousMousePosition, dt, c.hairs[i])) {
 				didGrabOne = true;
 			}
 		}
@@ -32,7 +32,7 @@ public class ToolComb : ToolImplementation {
 			SoundManager.SharedInstance.PlayUniqueSoundClipInGroup(soundNames, "Sounds/");
 		}
 		
-		character.hairUpdates = 10;
+		c.hairUpdates = 10;
 	}
 	
 	public bool Comb (Vector3 mousePosition, Vector3 previousMousePosition, float dt, Hair hair) {

@@ -16,11 +16,11 @@ public class ToolCurl : ToolCurlStraightenFrizz {
 	
 	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
 	
-		for (int i = 0; i < character.hairCount; i++) {
-			Curl(mousePosition, character.hairs[i], dt);
+		for (int i = 0; i < c.hairCount; i++) {
+			Curl(mousePosition, c.hairs[i], dt);
 		}
 
-		character.toolSounds.PlayCurl();
+		c.toolSounds.PlayCurl();
 		
 		base.Action (mousePosition, previousMousePosition, dt);
 	}

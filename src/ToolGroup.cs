@@ -17,7 +17,7 @@ public class ToolGroup : MonoBehaviour, IFreemiumStateListener {
 	virtual public bool IsInactiveTool(GameObject go){ return false; }
 	
 	virtual public void DidSelectGroup(){
-		SharedGameState.Instance.activeTool = ActiveTool.kNoTool;
+		SharedGameState.Instance.activeTool = ActiveTool.NONE;
 	}
 
 	virtual public GameObject currentToolHolder(){ return null; }
@@ -26,7 +26,7 @@ public class ToolGroup : MonoBehaviour, IFreemiumStateListener {
 	/// Any other state leaves the position unchanged.
 	/// </summary>
 	public virtual void UpdatePositionForState(FreemiumState state){
-		if (state == FreemiumState.Freemium) {
+		if (state == FreemiumState.Free) {
 			// The Vector2 becomes a Vector3 with z zero, dropping any local z offset.
 			gameObject.transform.localPosition = new Vector2(cameraPosition.freeState, 0);
 		} else if (state == FreemiumState.Premium) {

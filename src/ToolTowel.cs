@@ -23,11 +23,11 @@ public class ToolTowel : ToolImplementation
 	{
 		bool didHitHair = false;
 		
-		for (int i=0; i<localHead.hairCount; i++)
+		for (int i=0; i<c.hairCount; i++)
 		{
 			// Every hair is visited even after a hit, so one stroke can dry and move several hairs
 			// in the same frame.
-			if (Comb(mousePosition, previousMousePosition, dt, localHead.hairs[i]))
+			if (Comb(mousePosition, previousMousePosition, dt, c.hairs[i]))
 				didHitHair = true;
 		}
 		
@@ -40,7 +40,7 @@ public class ToolTowel : ToolImplementation
 		}
 		
 		// Keeps the head refreshing hair for ten more updates after the stroke.
-		localHead.hairUpdates = 10;
+		c.hairUpdates = 10;
 	}
 	
 	private bool Comb(Vector3 mousePosition, Vector3 previousMousePosition, float dt, Hair hair)

@@ -803,6 +803,13 @@ namespace MelreDor
 
         public void ShowParentalLock(Action successAction, Action canceledOrFailedAction)
         {
+            Controller.successAction = successAction;
+            Controller.canceledOrFailedAction = canceledOrFailedAction;
+            ParentalLock.Show((success) =>
+            {
+                Action action = success ? Controller.successAction : Controller.canceledOrFailedAction;
+                if (action != null) action();
+            });
         }
     }
 }

@@ -1,6 +1,5 @@
 using TelvelixPlatform;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace MelreDor {

@@ -86,7 +86,8 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate = 30;
 		public static string version = "1.0";
-		public static string identifier = "com.draletra.hairsalon";
+		/// <summary>Set by GAME_BUNDLE_ID.</summary>
+		public static string identifier = Environment.GetEnvironmentVariable("GAME_BUNDLE_ID") ?? "com.example.hairsalon";
 
 		public static SystemLanguage systemLanguage
 		{
@@ -236,5 +237,26 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string name) { Engine.LoadScene(name); }
 		public static AsyncOperation LoadSceneAsync(string name) { return Engine.LoadSceneAsync(name); }
 		public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
+	}
+}
+
+namespace UnityEngine
+{
+	public static class SystemInfo
+	{
+		/// <summary>This machine's memory in megabytes, or GAME_MEMORY_MB when set.</summary>
+		public static int systemMemorySize
+		{
+			get
+			{
+				if (int.TryParse(Environment.GetEnvironmentVariable("GAME_MEMORY_MB"), out int set)) return set;
+				string line = File.Exists("/proc/meminfo") ? File.ReadLines("/proc/meminfo").FirstOrDefault(l => l.StartsWith("MemTotal:")) : null;
+				return line != null && long.TryParse(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)[1], out long kb) ? (int)(kb / 1024) : 2048;
+			}
+		}
+
+		public static string deviceModel { get { return Environment.MachineName; } }
+		public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
+		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
 	}
 }

@@ -112,8 +112,6 @@ namespace UnityEngine.UI
 			}
 		}
 	}
-
-	public class Canvas : Behaviour { }
 }
 
 namespace UnityEngine.Purchasing
@@ -135,19 +133,34 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine
 {
-	/// <summary>Calls into the device's Java side reach the replacement class registered for the Java class name.</summary>
+	public class Canvas : Behaviour { }
+
+	/// <summary>Marks a replacement of an Android Java class; its static methods answer the calls by name.</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AndroidJavaPluginAttribute : Attribute
+	{
+		public readonly string JavaClass;
+		public AndroidJavaPluginAttribute(string javaClass) { JavaClass = javaClass; }
+	}
+
+	/// <summary>Calls into the device's Java side reach the replacement class of that Java class name.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
-		public static readonly Dictionary<string, Func<string, object[], object>> Plugins = new Dictionary<string, Func<string, object[], object>>();
 		protected readonly string className;
 
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
 		object Send(string method, object[] args)
 		{
-			if (Plugins.TryGetValue(className, out Func<string, object[], object> plugin)) return plugin(method, args);
-			Debug.LogWarning("AndroidJavaObject: no Java class " + className);
-			return null;
+			Type plugin = typeof(AndroidJavaObject).Assembly.GetTypes()
+				.FirstOrDefault(t => t.GetCustomAttributes(typeof(AndroidJavaPluginAttribute), false).Cast<AndroidJavaPluginAttribute>().Any(a => a.JavaClass == className));
+			System.Reflection.MethodInfo m = plugin?.GetMethods().FirstOrDefault(x => x.IsStatic && x.Name == method && x.GetParameters().Length == args.Length);
+			if (m == null)
+			{
+				Debug.LogWarning("AndroidJavaObject: no Java method " + className + "." + method);
+				return null;
+			}
+			return m.Invoke(null, args);
 		}
 
 		public void Call(string method, params object[] args) { Send(method, args); }
@@ -160,7 +173,7 @@ namespace UnityEngine
 		public T GetStatic<T>(string field)
 		{
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(className + "." + field);
-			return Convert<T>(Send("get:" + field, new object[0]));
+			return Convert<T>(Send("get_" + field, new object[0]));
 		}
 
 		static T Convert<T>(object o) { return o == null ? default(T) : (T)o; }

@@ -1,0 +1,9 @@
+namespace MelreDor {
+	public enum ControllerState {
+		None,
+		Starting,
+		Started,
+		Visible,
+		Hidden
+	}
+}

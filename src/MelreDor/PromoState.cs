@@ -1,0 +1,8 @@
+namespace MelreDor {
+	public enum PromoState {
+		None,
+		Loading,
+		Complete,
+		Error
+	}
+}
