@@ -65,7 +65,9 @@ public class ToolShower : ToolImplementation {
 		}
 
 		hair.wetFactor += 0.8f * dt;
-		hair.shampooFactor -= 0.5f * dt;
+		// A negative shampoo factor together with RemoveShampoo rinses the foam off, as the towel
+		// and the dryer do.
+		hair.shampooFactor = -0.1f;
 		hair.RemoveShampoo();
 		hair.UpdateColors();
 

@@ -21,13 +21,16 @@ namespace MelreDor {
 		public int BundleVersionCode { get { return 1; } }
 		public long TotalMemory { get { return SystemInfo.systemMemorySize * 1024L * 1024L; } }
 		public string InternetConnectionType { get { return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? "wifi" : "none"; } }
-		public string Language { get { return CultureInfo.CurrentCulture.TwoLetterISOLanguageName; } }
-		public string Locale { get { return CultureInfo.CurrentCulture.Name.Replace('-', '_'); } }
+		/// <summary>
+		/// A machine with no culture of its own reports English.
+		/// </summary>
+		public string Language { get { return Culture.TwoLetterISOLanguageName; } }
+		public string Locale { get { return Culture.Name.Replace('-', '_'); } }
 		public string OperatingSystem { get { return RuntimeInformation.OSDescription; } }
 		public string OperatingSystemVersion { get { return Environment.OSVersion.Version.ToString(); } }
 		public RuntimePlatform Platform { get { return Application.platform; } }
 		public string PlatformFeatures { get { return SystemInfo.deviceModel; } }
-		public string Region { get { return CultureInfo.CurrentCulture.Name.Contains("-") ? new RegionInfo(CultureInfo.CurrentCulture.Name).TwoLetterISORegionName : ""; } }
+		public string Region { get { return new RegionInfo(Culture.Name).TwoLetterISORegionName; } }
 		public float ScreenDensity { get { return Screen.dpi / 160f; } }
 		public ScreenOrientation ScreenOrientation { get { return Screen.orientation; } }
 		public int ScreenHeight { get { return Screen.height; } }
@@ -38,6 +41,10 @@ namespace MelreDor {
 		public string UrlScheme { get { return BundleId + "://"; } }
 		public string VendorId { get { return SystemInfo.deviceUniqueIdentifier; } }
 		public string AndroidDeviceArchitecture { get { return RuntimeInformation.OSArchitecture.ToString().ToLowerInvariant(); } }
+
+		CultureInfo Culture {
+			get { return CultureInfo.CurrentCulture.Name.Contains("-") ? CultureInfo.CurrentCulture : new CultureInfo("en-US"); }
+		}
 
 		public void ShowTile(string tile, bool animated) {
 			CallNative("ShowTile", tile, animated);

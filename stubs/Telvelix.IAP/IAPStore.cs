@@ -19,11 +19,16 @@ namespace Telvelix.IAP
 		static IAPStore instance;
 		readonly List<IPurchaseListener> listeners = new List<IPurchaseListener>();
 		bool paid;
+		bool owned;
 
 		public static IAPStore Instance { get { return instance ?? (instance = new IAPStore()); } }
 
-		/// <summary>For tests only: a store whose purchases go through (or not again).</summary>
-		public void SetPaidForTest(bool value) { paid = value; }
+		/// <summary>For tests only: a store whose purchases go through, or one that is unpaid and owns nothing again.</summary>
+		public void SetPaidForTest(bool value)
+		{
+			paid = value;
+			if (!value) owned = false;
+		}
 
 		public void InitializeAndRegisterListener(IPurchaseListener listener)
 		{
@@ -35,8 +40,6 @@ namespace Telvelix.IAP
 
 		/// <summary>Premium is owned only after a purchase went through.</summary>
 		public bool HasPremium() { return paid && owned; }
-
-		bool owned;
 
 		public void PurchasePremium()
 		{

@@ -10,17 +10,20 @@ namespace UnityEngine
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
+	/// <summary>A clip has a length and no keyframes; the children it names are held in their rest pose while it plays.</summary>
 	public class AnimationClip : Asset
 	{
 		public float length;
 		public WrapMode wrapMode;
+		public string[] animates = new string[0];
 
 		public AnimationClip() { }
-		public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Default)
+		public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Default, params string[] animates)
 		{
 			this.name = name;
 			this.length = length;
 			this.wrapMode = wrapMode;
+			this.animates = animates;
 		}
 	}
 
@@ -60,6 +63,7 @@ namespace UnityEngine
 	{
 		List<AnimationState> states = new List<AnimationState>();
 		List<AnimationState> queued = new List<AnimationState>();
+		Dictionary<Transform, KeyValuePair<Vector3, Quaternion>> rest;
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
@@ -68,6 +72,7 @@ namespace UnityEngine
 		{
 			states = states.Select(s => s.Copy()).ToList();
 			queued = new List<AnimationState>();
+			rest = null;
 		}
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
@@ -166,6 +171,18 @@ namespace UnityEngine
 		internal void Advance(float dt)
 		{
 			if (!enabled) return;
+			if (rest == null)
+			{
+				rest = new Dictionary<Transform, KeyValuePair<Vector3, Quaternion>>();
+				foreach (Transform t in transform.Descendants(true).Skip(1))
+					if (states.Any(s => s.clip.animates.Contains(t.gameObject.name))) rest[t] = new KeyValuePair<Vector3, Quaternion>(t.localPosition, t.localRotation);
+			}
+			foreach (KeyValuePair<Transform, KeyValuePair<Vector3, Quaternion>> pose in rest)
+				if (states.Any(s => s.enabled && s.clip.animates.Contains(pose.Key.gameObject.name)))
+				{
+					pose.Key.localPosition = pose.Value.Key;
+					pose.Key.localRotation = pose.Value.Value;
+				}
 			foreach (AnimationState s in states.Where(s => s.enabled).ToList())
 			{
 				s.time += dt * s.speed;

@@ -22,7 +22,7 @@ namespace UnityEngine
 
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		public static string ActiveScene { get; private set; }
-		public static bool QuitRequested { get; internal set; }
+		public static bool QuitRequested { get; set; }
 		public static Action<string> SceneLoaded;
 
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed).ToList(); }
@@ -217,9 +217,11 @@ namespace UnityEngine
 			if (pendingScene != null)
 			{
 				string name = pendingScene;
+				AsyncOperation operation = pendingOperation;
 				pendingScene = null;
+				pendingOperation = null;
 				LoadSceneNow(name);
-				if (pendingOperation != null) { pendingOperation.isDone = true; pendingOperation.progress = 1f; pendingOperation = null; }
+				if (operation != null) { operation.isDone = true; operation.progress = 1f; }
 			}
 		}
 
@@ -290,6 +292,19 @@ namespace UnityEngine
 			Load(build);
 			foreach (MonoBehaviour b in Live()) if (IsRunning(b)) Call(b, "OnLevelWasLoaded", null, false);
 			SceneLoaded?.Invoke(name);
+		}
+
+		/// <summary>Ends every object, those kept across loads too, as when the app is started anew.</summary>
+		public static void Restart()
+		{
+			foreach (GameObject root in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(root);
+			objects.Clear();
+			behaviours.Clear();
+			routines.Clear();
+			doomed.Clear();
+			pendingScene = null;
+			pendingOperation = null;
+			QuitRequested = false;
 		}
 
 		/// <summary>Builds objects the way a scene loads: every field is set before any Awake runs.</summary>

@@ -180,7 +180,12 @@ namespace UnityEngine
 
 		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
+		static readonly Dictionary<string, Func<string, Object>> folders = new Dictionary<string, Func<string, Object>>();
+
 		public static void Register(string path, Func<Object> make) { registered[path] = make; loaded.Remove(path); }
+
+		/// <summary>Answers every path under the folder that has nothing of its own (blank placeholders).</summary>
+		public static void RegisterFolder(string folder, Func<string, Object> make) { folders[folder.TrimEnd('/') + "/"] = make; }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -197,6 +202,11 @@ namespace UnityEngine
 					string dir = Path.Combine(Folder, Path.GetDirectoryName(path) ?? "");
 					string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 					if (file != null) o = new TextAsset(System.IO.File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+					else
+					{
+						Func<string, Object> folder = folders.Where(f => path.StartsWith(f.Key)).Select(f => f.Value).FirstOrDefault();
+						if (folder != null) o = folder(path);
+					}
 				}
 				if (o is GameObject go) go.name = Path.GetFileName(path);
 				if (o != null) loaded[path] = o;

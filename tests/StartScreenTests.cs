@@ -1,0 +1,49 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class StartScreenTests
+{
+	[Fact]
+	public void PhotosAreRenderedInTurnThenTheScreenUncovers()
+	{
+		Player player = Run.Fresh("StartScreen");
+		FadeInStartScene cover = Run.Find<FadeInStartScene>("RenderCharacters");
+		Assert.True(cover.keepFlash);
+		player.Wait(2);
+
+		PhotoRenderer renderer = Run.Find<PhotoRenderer>("RenderCharacters");
+		Texture[] photos = renderer.photoFrames.Select(f => f.GetComponent<CharacterPhoto>().photo.GetComponent<Renderer>().sharedMaterial.mainTexture).ToArray();
+		Assert.All(photos, t => Assert.IsType<RenderTexture>(t));
+		Assert.Equal(photos.Length, photos.Distinct().Count());
+		Assert.All(renderer.photoFrames.Take(2), f => Assert.True(f.GetComponent<Collider>().enabled));
+		Assert.False(renderer.photoFrames[2].activeSelf);
+		Assert.Null(GameObject.Find("CoverPlane"));
+		Assert.False(cover.keepFlash);
+		Assert.True(SharedGameState.Instance.didShowStartScreen);
+		Assert.Equal(1f, Run.Find<Animation>("HS2_logo")["logo_enter"].speed);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void PlayShowsThePhotosAndBackReturnsThenQuits()
+	{
+		Player player = Run.Fresh("StartScreen");
+		player.Wait(1.5f);
+		Animation cameraGroup = Run.Find<Animation>("CameraGroup");
+
+		player.Tap(player.PointOf("PlayButton"));
+		Assert.True(cameraGroup.IsPlaying("StartScreenCameraToCharacters"));
+		player.Wait(2);
+		Assert.True(Run.Find<GUITexture>("HomeButtonHigh").enabled);
+
+		player.Frame(KeyCode.Escape);
+		Assert.True(cameraGroup.IsPlaying("StartScreenCameraToPlayButton"));
+		player.Wait(2);
+		Assert.False(player.Quit);
+
+		player.Frame(KeyCode.Escape);
+		Assert.True(player.Quit);
+	}
+}
