@@ -29,7 +29,7 @@ namespace Host
 		/// <summary>Strands stand on an arc over the head, pointing outward; a bearded model has four more under the face.</summary>
 		static GameObject Character(string model, int strands, bool beard)
 		{
-			GameObject root = Build.Object(model);
+			GameObject root = Build.Object(model, null, 0, 1.45f, 0);
 			List<AnimationClip> clips = new List<AnimationClip>
 			{
 				Build.Clip("enter", 1.5f), Build.Clip("select", 1.5f), Build.Clip("blink", 0.3f), Build.Clip("reaction1", 1f, WrapMode.Default, posed),

@@ -9,7 +9,9 @@ namespace Host
 		{
 			Engine.Scenes["StartScreen"] = StartScreen;
 			Engine.Scenes["LoaderScene"] = LoaderScene;
+			Engine.Scenes["Salon"] = Salon;
 			Characters.Register();
+			Prefabs();
 			Placeholders();
 		}
 
