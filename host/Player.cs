@@ -233,7 +233,7 @@ namespace Host
 		void DumpTree(Transform t)
 		{
 			if (!t.gameObject.activeInHierarchy) return;
-			output.WriteLine(PathOf(t));
+			output.WriteLine(PathOf(t) + " at " + Format(t.position));
 			foreach (Behaviour b in t.gameObject.GetComponents<Behaviour>())
 				output.WriteLine("  " + b.GetType().Name + " " + string.Join(" ", Members(b)));
 			foreach (Transform child in t) DumpTree(child);
