@@ -1,0 +1,63 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class ShopTests
+{
+	[Fact]
+	public void TheGateShakesOffAWrongAnswerAndTheUnpaidStoreFails()
+	{
+		Player player = Salon.Start();
+		Shop shop = Run.Find<Shop>("Shop");
+		player.Click("ShopButtonButton");
+		Assert.True(shop.IsVisible);
+		Assert.False(FingerGestures.Instance.enabled);
+		player.Wait(0.5f);
+		Assert.False(GameObject.Find("ShopButton"));
+
+		player.Click("BuyButton");
+		Assert.NotEmpty(Run.Find<ParentalLockUnity>("ParentalLock").Challenge.text);
+		Salon.AnswerGate(player, false);
+		player.Wait(1);
+		Assert.False(GameObject.Find("ParentalLock"));
+
+		player.Click("BuyButton");
+		Salon.AnswerGate(player, true);
+		player.Wait(0.5f);
+		Assert.False(GameObject.Find("ParentalLock"));
+		Assert.Equal("Error", Run.Find<MessagePanel>("MessagePanel").Title.text);
+		Assert.Equal(FreemiumState.Free, SharedGameState.Instance.FreemiumState);
+
+		player.Click("CloseButton");
+		player.Wait(0.5f);
+		Assert.False(shop.IsVisible);
+		Assert.True(GameObject.Find("ShopButton"));
+		Assert.True(FingerGestures.Instance.enabled);
+	}
+
+	[Fact]
+	public void APaidPurchaseSwitchesTablePagesAccessoriesAndPhotosToPremium()
+	{
+		Player player = Salon.Start();
+		Assert.Equal(4, Run.Find<ToolsTable>("ToolsTable").GetComponentsInChildren<ToolGroup>().Length);
+		Assert.True(GameObject.Find("FreeSpawn1"));
+
+		Salon.BuyPremium(player);
+		Assert.Equal(5, Run.Find<ToolsTable>("ToolsTable").GetComponentsInChildren<ToolGroup>().Length);
+		Assert.True(GameObject.Find("PremiumSpawn3"));
+		Assert.False(GameObject.Find("FreeSpawn1"));
+		Assert.False(GameObject.Find("ShopButton"));
+		Assert.Contains(AnalyticsLines(), l => l.Contains("[IAP] - Purchase Success"));
+
+		player.Start("StartScreen");
+		player.Wait(2);
+		string[] shown = Scenes.PhotoFrames.Where(f => GameObject.Find(f)).ToArray();
+		Assert.Equal(new[] { "PhotoFrame3", "PhotoFrame4" }, shown);
+	}
+
+	static string[] AnalyticsLines()
+	{
+		return System.IO.File.ReadAllLines(AnalyticsService.Tracker.FilePath);
+	}
+}
