@@ -32,10 +32,10 @@ public static class Salon
 		player.Wait(0.2f);
 	}
 
-	/// <summary>Swipes the table one page on: the finger moves right, so the camera moves left, where the pages further on lie.</summary>
+	/// <summary>Swipes the table one page on: the finger moves left along the table's front edge.</summary>
 	public static void NextPage(Player player)
 	{
-		player.Drag(new Vector2(300, 60), new Vector2(700, 60), 10);
+		player.Drag(new Vector2(700, 30), new Vector2(300, 30), 10);
 		player.Wait(1.5f);
 	}
 

@@ -30,6 +30,7 @@ namespace Host
 		static GameObject Character(string model, int strands, bool beard)
 		{
 			GameObject root = Build.Object(model, null, 0, 1.45f, 0);
+			root.transform.localRotation = Quaternion.Euler(0, 180, 0);
 			List<AnimationClip> clips = new List<AnimationClip>
 			{
 				Build.Clip("enter", 1.5f), Build.Clip("select", 1.5f), Build.Clip("blink", 0.3f), Build.Clip("reaction1", 1f, WrapMode.Default, posed),
@@ -40,7 +41,9 @@ namespace Host
 				clips.Add(Build.Clip(reaction + "_start", 0.5f, WrapMode.Default, posed));
 				clips.Add(Build.Clip(reaction, 1f, WrapMode.Loop, posed));
 			}
-			root.Clips(clips.ToArray());
+			Animation animation = root.Clips(clips.ToArray());
+			animation.clip = clips[0];
+			animation.playAutomatically = true;
 
 			GameObject head = Build.Object("head", root, 0, 0.3f, 0);
 			GameObject face = Build.Object("face", head, 0, 0, -0.05f);

@@ -13,13 +13,14 @@ namespace Host
 		static void Salon()
 		{
 			GameObject cameraHolder = Build.Object("CameraHolder", null, 0, 1.6f, 2.3f);
-			GameObject mainCamera = Build.Object("Main Camera", cameraHolder, 0, 0, -4).Tagged("MainCamera");
+			GameObject mainCamera = Build.Object("Main Camera", cameraHolder).Tagged("MainCamera");
+			mainCamera.transform.localRotation = Quaternion.Euler(0, 180, 0);
 			mainCamera.Add<Camera>();
 			mainCamera.Add<AudioListener>();
-			Build.Object("UseToolCollider", cameraHolder, 0, 0.3f, -1.8f).Tagged("Untagged", 10).Box(4, 1.4f, 0.05f);
+			Build.Object("UseToolCollider", cameraHolder, 0, 0.3f, -2.8f).Tagged("Untagged", 10).Box(5, 1.8f, 0.05f);
 			Build.Object("HeadCollider", cameraHolder, 0, 0.15f, -2.3f).Box(0.6f, 0.6f, 0.3f);
 			Build.Object("HatsCollider", cameraHolder, 0, 0.45f, -2.3f).Tagged("Untagged", 2).Box(0.6f, 0.25f, 0.3f);
-			Build.Object("FaceCollider", cameraHolder, 0, 0.1f, -2.35f).Tagged("Untagged", 2).Box(0.35f, 0.3f, 0.3f);
+			Build.Object("FaceCollider", cameraHolder, 0, 0.1f, -2.25f).Tagged("Untagged", 2).Box(0.35f, 0.3f, 0.3f);
 			Build.Object("NeckCollider", cameraHolder, 0, -0.3f, -2.3f).Tagged("Untagged", 2).Box(0.25f, 0.2f, 0.3f);
 			Build.Object("SetupScene").Add<SetupScene>(s => s.cameraHolder = cameraHolder);
 			Build.Object("Debug");
@@ -38,7 +39,7 @@ namespace Host
 			home.Add<HomeButton>(h => { h.homeButtonLow = low; h.homeButtonHigh = high; h.shop = shop; });
 			Build.Object("AndroidBackButton").Add<AndroidBackButton>(b => b.shop = shop);
 
-			GameObject wallDryer = Build.Object("WallDryer", null, 1.9f, 2.2f, 0.3f).Tagged("InteractiveTools").Box(0.3f, 0.3f);
+			GameObject wallDryer = Build.Object("WallDryer", null, 1.9f, 2.2f, -0.3f).Tagged("InteractiveTools").Box(0.3f, 0.3f);
 			wallDryer.Clips(Build.Clip("active", 0.5f), Build.Clip("inactive", 0.5f));
 			wallDryer.Add<Tool>(t => { t.toolId = ActiveTool.kBlowDry; t.mainModel = wallDryer; });
 			wallDryer.Add<InteractiveTool>(t => { t.mainModel = wallDryer; t.activeAnimationName = "active"; t.inactiveAnimationName = "inactive"; });
@@ -88,8 +89,8 @@ namespace Host
 
 		static void ToolsTable(GameObject cameraHolder)
 		{
-			GameObject table = Build.Object("ToolsTable", null, 0, 1.05f, -0.5f);
-			Build.Object("TableSurface", table, -6, -0.05f, 0.05f).Tagged("ToolsTable").Box(20, 0.25f, 0.05f);
+			GameObject table = Build.Object("ToolsTable", null, 0, 0.85f, 0.6f);
+			Build.Object("TableSurface", table, -6, -0.3f, -0.05f).Tagged("ToolsTable").Box(20, 0.7f, 0.05f);
 
 			ToolGroupTools tools = Page<ToolGroupTools>("ToolsPage", table, 0, FreemiumState.Free);
 			tools.defaultTool = ActiveTool.kComb;
@@ -167,7 +168,7 @@ namespace Host
 				s.particleSystem5 = water[4];
 				s.lineRendererHolder = hose;
 				s.showerHandle = handle;
-				s.springFixedPosition = new Vector3(0, 1.15f + s.R + 9.82f * s.mass / s.k, 0);
+				s.springFixedPosition = new Vector3(0, 0.95f + s.R + 9.82f * s.mass / s.k, 0);
 			});
 		}
 
@@ -193,9 +194,9 @@ namespace Host
 
 		static GameObject PhotoBooth(GameObject cameraHolder, Shop shop)
 		{
-			GameObject page = Build.Object("PhotoBooth", null, -6, 1.15f, -0.5f);
-			Build.Object("PhotoBoothWallpaper", null, -6, 1.6f, 1).Quad();
-			GameObject animated = Build.Object("AnimatedWallpaper", null, -6, 2.4f, 0.9f);
+			GameObject page = Build.Object("PhotoBooth", null, -6, 0.95f, 0.6f);
+			Build.Object("PhotoBoothWallpaper", null, -6, 1.6f, -1).Quad();
+			GameObject animated = Build.Object("AnimatedWallpaper", null, -6, 2.4f, -0.9f);
 			animated.Clips(Build.Clip("wallpaper_up", 0.5f), Build.Clip("wallpaper_down", 0.5f));
 			GameObject wallpaper = Build.Object("Wallpaper", page, -0.9f, 0, 0).Box(0.3f, 0.3f, 0.3f);
 			wallpaper.Add<WallpaperManager>(m => m.animatedWallpaper = animated);
@@ -204,21 +205,23 @@ namespace Host
 			Build.Object("PhotoRoll", page, -0.18f, 0, 0).Box(0.3f, 0.3f, 0.3f).Add<PhotoRollButton>(b => { b.wallpaperManagerHolder = wallpaper; b.dontHideButton = true; });
 			Build.Object("Camera", page, 0.3f, 0, 0).Box(0.4f, 0.3f, 0.3f).Add<CameraButton>();
 
-			GameObject photo = Build.Object("photobooth_photo", cameraHolder, 0, 0.5f, -2.8f).Quad();
+			GameObject photo = Build.Object("photobooth_photo", cameraHolder, 0, 0.5f, -1.5f).Quad();
 			photo.Clips(Build.Clip("photo_slide", 2f), Build.Clip("photo_idle", 1f, WrapMode.Loop));
 			GameObject holder = Build.Object("SelectCharacterButtonHolder");
 			Build.Object("SelectCharacterButton", holder).Quad();
 			holder.Add<ShowHideRenderer>();
-			Build.Object("CameraPhoto", cameraHolder, 0, 0, -4).Add<Camera>(c => { c.enabled = false; c.targetTexture = new RenderTexture(512, 384, 16); });
+			GameObject cameraPhoto = Build.Object("CameraPhoto", cameraHolder);
+			cameraPhoto.transform.localRotation = Quaternion.Euler(0, 180, 0);
+			cameraPhoto.Add<Camera>(c => { c.enabled = false; c.targetTexture = new RenderTexture(512, 384, 16); });
 			return wallpaper;
 		}
 
 		static void Surroundings()
 		{
-			GameObject clock = Build.Object("Clock", null, -1.6f, 2.4f, 0.8f);
-			GameObject walls = Build.Object("OutdoorWalls", null, 0, 2, 3).Quad();
-			GameObject outside = Build.Object("OutsideObjects", null, 0, 2, 2.9f).Quad();
-			GameObject sign = Build.Object("OutsideSign", null, 0, 2.6f, 2.8f).Quad();
+			GameObject clock = Build.Object("Clock", null, -1.6f, 2.4f, -0.8f);
+			GameObject walls = Build.Object("OutdoorWalls", null, 0, 2, -3).Quad();
+			GameObject outside = Build.Object("OutsideObjects", null, 0, 2, -2.9f).Quad();
+			GameObject sign = Build.Object("OutsideSign", null, 0, 2.6f, -2.8f).Quad();
 			clock.Add<Clock>(c =>
 			{
 				c.hoursArm = Build.Object("HoursArm", clock).Quad();
@@ -232,15 +235,15 @@ namespace Host
 					c.colors[i] = new Color(0.2f + 0.8f * day, 0.2f + 0.8f * day, 0.4f + 0.6f * day, 1f);
 				}
 			});
-			Build.Object("OutdoorObjects", null, 0, 1.8f, 2.5f).Add<OutdoorObjects>(o =>
+			Build.Object("OutdoorObjects", null, 0, 1.8f, -2.5f).Add<OutdoorObjects>(o =>
 			{
 				o.maxNumberOfObjects = 2;
 				o.cars.AddRange(new[] { "Car", "Bus" });
 				o.pedestrians.AddRange(new[] { "Walker", "Dog" });
-				o.spawnPosition1 = new Vector3(-16, 1.8f, 2.5f);
-				o.spawnPosition2 = new Vector3(4, 1.8f, 2.5f);
+				o.spawnPosition1 = new Vector3(-16, 1.8f, -2.5f);
+				o.spawnPosition2 = new Vector3(4, 1.8f, -2.5f);
 			});
-			GameObject radio = Build.Object("Radio", null, 1.6f, 2.2f, 0.5f).Box(0.3f, 0.2f, 0.2f);
+			GameObject radio = Build.Object("Radio", null, -1.6f, 2.2f, -0.5f).Box(0.3f, 0.2f, 0.2f);
 			radio.Sound("radio_song", true);
 			radio.Add<Radio>();
 		}

@@ -12,7 +12,8 @@ namespace Host
 		{
 			GameObject cameraGroup = Build.Object("CameraGroup");
 			cameraGroup.Clips(Build.Clip("StartScreenCameraToCharacters", 1.5f), Build.Clip("StartScreenCameraToPlayButton", 1.5f));
-			GameObject mainCamera = Build.Object("Main Camera", cameraGroup, 0, 1, -5).Tagged("MainCamera");
+			GameObject mainCamera = Build.Object("Main Camera", cameraGroup, 0, 1, 5).Tagged("MainCamera");
+			mainCamera.transform.localRotation = Quaternion.Euler(0, 180, 0);
 			mainCamera.Add<Camera>();
 			mainCamera.Add<AudioListener>();
 
@@ -25,7 +26,8 @@ namespace Host
 
 			GameObject renderCharacters = Build.Object("RenderCharacters");
 			GameObject renderNode = Build.Object("RenderNode", null, 100, 0, 0);
-			GameObject renderCameraObject = Build.Object("RenderCamera", renderNode, 0, 0.4f, -2);
+			GameObject renderCameraObject = Build.Object("RenderCamera", renderNode, 0, 0.4f, 2);
+			renderCameraObject.transform.localRotation = Quaternion.Euler(0, 180, 0);
 			Camera renderCamera = renderCameraObject.Add<Camera>(c => c.enabled = false);
 			renderCameraObject.Add<RenderTextureCamera>();
 			GameObject[] frames = new GameObject[PhotoFrames.Length];
