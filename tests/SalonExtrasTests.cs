@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class SalonExtrasTests
+{
+	[Fact]
+	public void HomeFadesBackToTheStartScreenAndEscapeHidesAVisibleShopFirst()
+	{
+		Player player = Salon.Start();
+		player.Tap(player.PointOf("SalonHomeButtonHigh"));
+		player.Wait(0.5f);
+		Assert.Equal("StartScreen", Engine.ActiveScene);
+
+		player = Salon.Start();
+		player.Click("ShopButtonButton");
+		player.Wait(0.5f);
+		player.Frame(KeyCode.Escape);
+		player.Wait(0.5f);
+		Assert.False(Run.Find<Shop>("Shop").IsVisible);
+		Assert.Equal("Salon", Engine.ActiveScene);
+		player.Frame(KeyCode.Escape);
+		player.Wait(0.5f);
+		Assert.Equal("StartScreen", Engine.ActiveScene);
+	}
+
+	[Fact]
+	public void TheClockTheOutdoorsThePassersByAndTheRadio()
+	{
+		Player player = Salon.Start();
+		DateTime now = DateTime.Now;
+		float hours = (now.Hour % 12 + now.Minute / 60f) / 12f * 360f;
+		Assert.Equal(hours, GameObject.Find("HoursArm").transform.rotation.eulerAngles.z, 0);
+		Color outdoor = SharedGameState.Instance.outdoorColor;
+		Assert.Equal(outdoor, GameObject.Find("OutdoorWalls").GetComponent<Renderer>().material.color);
+
+		OutdoorObject passerBy = UnityEngine.Object.FindObjectsOfType<OutdoorObject>().First();
+		Assert.Equal(outdoor, passerBy.mesh.GetComponent<Renderer>().material.color);
+		if (passerBy.soundClip.Length > 0) Assert.True(passerBy.GetComponent<AudioSource>().isPlaying);
+		Vector3 start = passerBy.transform.position;
+		player.Wait(8);
+		Assert.True(!passerBy || passerBy.transform.position != start);
+		Assert.InRange(UnityEngine.Object.FindObjectsOfType<OutdoorObject>().Length, 1, 2);
+
+		AudioSource radio = Run.Find<AudioSource>("Radio");
+		player.Tap(player.PointOf("Radio"));
+		Assert.True(radio.isPlaying);
+		player.Tap(player.PointOf("Radio"));
+		Assert.False(radio.isPlaying);
+	}
+
+	[Fact]
+	public void TheSaveButtonWritesAHaircutThatLoadsBackTheSame()
+	{
+		Player player = Salon.Start();
+		Hair hair = Salon.FrontStrand();
+		hair.curlFactor = 0.42f;
+		hair.tipColor = new Color32(10, 200, 30, 255);
+		Run.Find<SaveHair>("Debug").showSaveButton = true;
+		player.Tap(new Vector2(50, Screen.height - 25));
+		string saved = Path.Combine(Application.persistentDataPath, "hair.txt");
+		Assert.True(File.Exists(saved));
+
+		byte[] haircut = File.ReadAllBytes(saved);
+		Resources.Register("HairCuts/Saved", () => new TextAsset(haircut));
+		SharedGameState.Instance.currentHaircut = "Saved";
+		player.Start("Salon");
+		player.Wait(0.1f);
+		Hair loaded = Salon.Holder.hairs.First(h => h.name == hair.name);
+		Assert.Equal(0.42f, loaded.curlFactor, 2);
+		Assert.Equal(new Color32(10, 200, 30, 255), loaded.tipColor);
+	}
+}
