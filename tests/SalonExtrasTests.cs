@@ -33,7 +33,8 @@ public class SalonExtrasTests
 		Player player = Salon.Start();
 		DateTime now = DateTime.Now;
 		float hours = (now.Hour % 12 + now.Minute / 60f) / 12f * 360f;
-		Assert.Equal(hours, GameObject.Find("HoursArm").transform.rotation.eulerAngles.z, 0);
+		float difference = (GameObject.Find("HoursArm").transform.rotation.eulerAngles.z - hours + 540f) % 360f - 180f;
+		Assert.InRange(difference, -1f, 1f);
 		Color outdoor = SharedGameState.Instance.outdoorColor;
 		Assert.Equal(outdoor, GameObject.Find("OutdoorWalls").GetComponent<Renderer>().material.color);
 

@@ -10,6 +10,11 @@ namespace Host
 			Engine.Scenes["StartScreen"] = StartScreen;
 			Engine.Scenes["LoaderScene"] = LoaderScene;
 			Engine.Scenes["Salon"] = Salon;
+			Engine.Scenes["CharacterSelection"] = CharacterSelection;
+			Engine.Scenes["CharacterInstanceTest"] = CharacterInstanceTest;
+			Engine.Scenes["NewCharacterSelection"] = NewCharacterSelection;
+			Engine.Scenes["TestLoad"] = () => TestLoad(false);
+			Engine.Scenes["TestLoadStartMenu"] = () => TestLoad(true);
 			Characters.Register();
 			Prefabs();
 			Placeholders();
