@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts the game anew for each test: no objects, no shared state, empty saved data.</summary>
+/// <summary>Starts the game anew for each test, as a new process would: no objects, no shared or quitting state, empty saved data.</summary>
 public static class Run
 {
 	static readonly string data = Path.Combine(Path.GetTempPath(), "hairsalon-tests-" + Environment.ProcessId);
@@ -19,6 +19,7 @@ public static class Run
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 		PlayerPrefs.Reload();
 		typeof(SharedGameState).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(MelreDor.Controller).GetProperty("IsQuitting").SetValue(null, false);
 		Telvelix.IAP.IAPStore.Instance.SetPaidForTest(false);
 		Debug.Errors.Clear();
 		Player player = new Player();

@@ -38,6 +38,9 @@ namespace Host
 			GUITexture high = Build.GuiTexture("SalonHomeButtonHigh", home, new Rect(20, 668, 80, 80));
 			home.Add<HomeButton>(h => { h.homeButtonLow = low; h.homeButtonHigh = high; h.shop = shop; });
 			Build.Object("AndroidBackButton").Add<AndroidBackButton>(b => b.shop = shop);
+			Build.Object("RestoreSkinnedMeshes").Add<RestoreSkinnedMeshes>();
+			GameObject fps = Build.Object("FPS");
+			fps.Add<FPSScript>(f => f.fpsLabel = fps.Add<GUIText>());
 
 			GameObject wallDryer = Build.Object("WallDryer", null, 1.9f, 2.2f, -0.3f).Tagged("InteractiveTools").Box(0.3f, 0.3f);
 			wallDryer.Clips(Build.Clip("active", 0.5f), Build.Clip("inactive", 0.5f));

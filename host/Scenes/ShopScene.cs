@@ -17,7 +17,7 @@ namespace Host
 			root.Add<ShopAnimations>();
 
 			GameObject button = Build.Object("ShopButton", root);
-			Build.Button("ShopButtonButton", button);
+			Build.Button("ShopButtonButton", button).gameObject.Add<ButtonScaleFx>();
 
 			GameObject panelObject = Build.Object("ShopPanel", root);
 			ShopPanel panel = panelObject.Add<ShopPanel>();
@@ -27,7 +27,7 @@ namespace Host
 			panel.OnClose = new UnityEngine.Events.UnityEvent();
 			panel.OnBuy.AddListener(shop.Buy);
 			panel.OnClose.AddListener(() => shop.Hide(true));
-			Build.Button("BuyButton", panelObject, panel.BuyButtonTap);
+			Build.Button("BuyButton", panelObject, panel.BuyButtonTap).gameObject.Add<ButtonSoundFx>(s => { s.TouchDownClipPath = "Sounds/ui_button_down"; s.TouchUpClipPath = "Sounds/ui_button_pressed"; });
 			Build.Button("CloseButton", panelObject, panel.CloseButtonTap);
 
 			GameObject message = Build.Object("MessagePanel", root);

@@ -23,6 +23,7 @@ namespace Host
 
 			GameObject back = Build.Object("BackButton", null, 3.2f, 3.2f, 0).Box(0.5f, 0.5f);
 			back.Clips(Build.Clip("button_select", 0.3f));
+			back.Add<AutoPlacement>(a => a.padding = new Vector2(20, 20));
 
 			GameObject renderCharacters = Build.Object("RenderCharacters");
 			GameObject renderNode = Build.Object("RenderNode", null, 100, 0, 0);
@@ -51,7 +52,10 @@ namespace Host
 			renderCharacters.Add<FadeInStartScene>();
 
 			Build.Object("CoverPlane", mainCamera, 0, 0, 1).Quad();
-			Build.Object("HS2_logo", null, 0, 3, 0).Quad().Clips(Build.Clip("logo_enter", 2f));
+			GameObject logo = Build.Object("HS2_logo", null, 0, 3, 0).Quad().Box(2, 0.6f);
+			logo.Clips(Build.Clip("logo_enter", 2f));
+			logo.Add<ColliderButton>();
+			Build.Object("MultitouchDisabler").Add<MultitouchDisabler>();
 			Build.Object("AmbientMusic").Add<AmbientMusic>();
 			Fingers();
 			Shop shop = Shop();
@@ -59,6 +63,12 @@ namespace Host
 			GameObject controllerObject = Build.Object("StartScreenController");
 			GUITexture low = Build.GuiTexture("HomeButtonLow", controllerObject, new Rect(10, 10, 48, 48));
 			GUITexture high = Build.GuiTexture("HomeButtonHigh", controllerObject, new Rect(20, 20, 80, 80));
+			high.gameObject.Add<LocalizedGUITexture>(l =>
+			{
+				l.languages = new[] { "German", "French" };
+				l.textures = new[] { new Texture2D(96, 80) { name = "home_de" }, new Texture2D(96, 80) { name = "home_fr" } };
+				l.defaultTexture = new Texture2D(80, 80) { name = "home" };
+			});
 			StartScreenController controller = controllerObject.Add<StartScreenController>(c =>
 			{
 				c.playButton = play;

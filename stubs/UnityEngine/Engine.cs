@@ -294,10 +294,11 @@ namespace UnityEngine
 			SceneLoaded?.Invoke(name);
 		}
 
-		/// <summary>Ends every object, those kept across loads too, as when the app is started anew.</summary>
+		/// <summary>Ends every object, those kept across loads and those made while ending the others too, as when the app is started anew.</summary>
 		public static void Restart()
 		{
-			foreach (GameObject root in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(root);
+			for (int pass = 0; pass < 5 && SceneObjects().Any(); pass++)
+				foreach (GameObject root in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(root);
 			objects.Clear();
 			behaviours.Clear();
 			routines.Clear();
