@@ -15,6 +15,7 @@ public class ShopTests
 		Assert.False(FingerGestures.Instance.enabled);
 		player.Wait(0.5f);
 		Assert.False(GameObject.Find("ShopButton"));
+		Assert.Equal("Unlock everything in the salon!", Run.Find<UnityEngine.UI.Text>("BoxText").text);
 
 		player.Click("BuyButton");
 		Assert.NotEmpty(Run.Find<ParentalLockUnity>("ParentalLock").Challenge.text);
@@ -27,6 +28,7 @@ public class ShopTests
 		player.Wait(0.5f);
 		Assert.False(GameObject.Find("ParentalLock"));
 		Assert.Equal("Error", Run.Find<MessagePanel>("MessagePanel").Title.text);
+		Assert.StartsWith("Something went wrong.", Run.Find<MessagePanel>("MessagePanel").Body.text);
 		Assert.Equal(FreemiumState.Free, SharedGameState.Instance.FreemiumState);
 
 		player.Click("CloseButton");

@@ -23,6 +23,10 @@ public class StartScreenTests
 		Assert.False(cover.keepFlash);
 		Assert.True(SharedGameState.Instance.didShowStartScreen);
 		Assert.Equal(1f, Run.Find<Animation>("HS2_logo")["logo_enter"].speed);
+		AudioSource[] music = Run.Find<AmbientMusic>("AmbientMusic").GetComponents<AudioSource>();
+		Assert.Equal("hs2_jingle", music[0].clip.name);
+		Assert.Equal("hs2_drumloop", music[1].clip.name);
+		Assert.True(music[1].isPlaying && music[1].loop);
 		Assert.Empty(Debug.Errors);
 	}
 
@@ -37,6 +41,14 @@ public class StartScreenTests
 		Assert.True(cameraGroup.IsPlaying("StartScreenCameraToCharacters"));
 		player.Wait(2);
 		Assert.True(Run.Find<GUITexture>("HomeButtonHigh").enabled);
+
+		Shop shop = Run.Find<Shop>("Shop");
+		player.Click("ShopButtonButton");
+		player.Wait(0.5f);
+		player.Frame(KeyCode.Escape);
+		player.Wait(0.5f);
+		Assert.False(shop.IsVisible);
+		Assert.False(cameraGroup.isPlaying);
 
 		player.Frame(KeyCode.Escape);
 		Assert.True(cameraGroup.IsPlaying("StartScreenCameraToPlayButton"));
