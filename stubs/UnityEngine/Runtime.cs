@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly DateTime started = DateTime.UtcNow;
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime { get; private set; }
 		public static float unscaledDeltaTime { get { return deltaTime; } }
@@ -16,13 +15,15 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
-		public static float realtimeSinceStartup { get { return Math.Max(time, (float)(DateTime.UtcNow - started).TotalSeconds); } }
+		/// <summary>Advances by the host's frames, unscaled.</summary>
+		public static float realtimeSinceStartup { get; private set; }
 
 		internal static void Advance(float dt)
 		{
 			deltaTime = dt * timeScale;
 			smoothDeltaTime = frameCount == 0 ? deltaTime : smoothDeltaTime * 0.8f + deltaTime * 0.2f;
 			time += deltaTime;
+			realtimeSinceStartup += dt;
 			frameCount++;
 		}
 	}
