@@ -2,13 +2,14 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Keeps the start screen covered in white while keepFlash is set, fades it in over fadeInTime,
+/// Keeps the start screen covered in white while keepFlash is set, fades it in over half a second,
 /// then starts the intro music and logo.
 /// </summary>
 public class FadeInStartScene : MonoBehaviour {
 
 	public bool keepFlash = true;
-	public float fadeInTime = 0.5f;
+
+	const float kFadeInTime = 0.5f;
 
 	void Start() {
 		StartCoroutine(Fade(Color.white));
@@ -22,7 +23,7 @@ public class FadeInStartScene : MonoBehaviour {
 
 		for (float t = 1f; t > 0f; ) {
 			yield return new WaitForEndOfFrame();
-			t = Mathf.Clamp01(t - Time.deltaTime / fadeInTime);
+			t = Mathf.Clamp01(t - Time.deltaTime / kFadeInTime);
 			FullscreenQuad.DrawFullScreenQuad(aColor, t);
 		}
 

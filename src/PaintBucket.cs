@@ -13,7 +13,7 @@ public class PaintBucket : MonoBehaviour {
 	public Color centerColor2;
 	public Color tipColor;
 
-	public float selectedLift = 0.05f;
+	const float kSelectedLift = 0.05f;
 
 	private Vector3 restPosition;
 
@@ -34,7 +34,7 @@ public class PaintBucket : MonoBehaviour {
 		SharedGameState.Instance.activeCanColor = hairColor;
 		SharedGameState.Instance.activeTool = ActiveTool.kColor;
 
-		transform.localPosition = restPosition + new Vector3(0, selectedLift, 0);
+		transform.localPosition = restPosition + new Vector3(0, kSelectedLift, 0);
 	}
 
 	public void DeselectColor() {

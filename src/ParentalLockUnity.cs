@@ -21,6 +21,8 @@ public class ParentalLockUnity : MonoBehaviour {
 		ShakingFinished
 	}
 
+	const int kNumberOfDigits = 3;
+	const float kShakeDuration = 0.5f;
 	static readonly string[] kDigitNames = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
 
 	/// <summary>
@@ -35,8 +37,6 @@ public class ParentalLockUnity : MonoBehaviour {
 	/// </summary>
 	public Button[] DigitButtons;
 	public Button CloseButton;
-	public int numberOfDigits = 3;
-	public float shakeDuration = 0.5f;
 
 	State state = State.Hidden;
 	string digits = "";
@@ -75,7 +75,7 @@ public class ParentalLockUnity : MonoBehaviour {
 	public void ResetDigits() {
 		digits = "";
 		string words = "";
-		for (int i = 0; i < numberOfDigits; i++) {
+		for (int i = 0; i < kNumberOfDigits; i++) {
 			int digit = Random.Range(0, 10);
 			digits += digit;
 			words += (i > 0 ? ", " : "") + kDigitNames[digit];
@@ -91,7 +91,7 @@ public class ParentalLockUnity : MonoBehaviour {
 
 	IEnumerator ShakeAndFinish() {
 		Vector3 position = transform.localPosition;
-		for (float t = 0f; t < shakeDuration; t += Time.deltaTime) {
+		for (float t = 0f; t < kShakeDuration; t += Time.deltaTime) {
 			transform.localPosition = position + new Vector3(Mathf.Sin(t * 60f) * 10f, 0, 0);
 			yield return null;
 		}
