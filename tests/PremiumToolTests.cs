@@ -49,7 +49,7 @@ public class PremiumToolTests
 	}
 
 	[Fact]
-	public void ClippersShaveAtTheRootAndGrowBringsTheStrandBack()
+	public void ClippersShaveAtTheRootAndCutElsewhere()
 	{
 		Player player = PremiumTools();
 		Hair hair = Salon.FrontStrand();
@@ -64,13 +64,23 @@ public class PremiumToolTests
 		player.Drag(middle + new Vector2(-15, -15), middle + new Vector2(15, 15), 4);
 		Assert.False(other.isShaved);
 		Assert.True(other.length < 0.9f);
+	}
+
+	[Fact]
+	public void GrowLengthensUpToTheMaximumAndRegrowsShavedStrands()
+	{
+		Player player = PremiumTools();
+		Hair hair = Salon.FrontStrand();
+		Hair other = Salon.Holder.hairs[0];
+		Salon.Pick(player, "Clippers");
+		Hold(player, Salon.OnScreen(hair, 0), 0.2f);
+		Assert.True(hair.isShaved);
 
 		Salon.Pick(player, "Grower");
 		Hold(player, Salon.OnScreen(hair, 0), 0.5f);
 		Assert.False(hair.isShaved);
 		Hold(player, Salon.OnScreen(other, 3), 1.5f);
-		Assert.True(other.length > 0.9f);
-		Assert.True(other.length <= other.maxLength + 0.02f);
+		Assert.InRange(other.length, other.maxLength, other.maxLength + 0.02f);
 	}
 
 	[Fact]

@@ -96,7 +96,7 @@ public class ToolTests
 	}
 
 	[Fact]
-	public void ShampooFoamsEachPointOnceThenTheTowelWipesItAndDries()
+	public void ShampooFoamsEachPointOnceAndBouncesWhenRubbedAgain()
 	{
 		Player player = Salon.Start();
 		Salon.Pick(player, "Shampoo");
@@ -104,15 +104,30 @@ public class ToolTests
 		Rub(player, Salon.OnScreen(hair, 2), 60, 4);
 		Assert.NotEmpty(hair.shampooParticles);
 		Assert.Equal(hair.shampooParticles.Count, hair.shampooParticles.Cast<ShampooParticle>().Select(s => s.pointIndex).Distinct().Count());
+		player.Wait(0.5f);
+		ShampooParticle foam = hair.shampooParticles.Cast<ShampooParticle>().First(s => s.pointIndex == 5);
+
+		Rub(player, Salon.OnScreen(hair, 2), 5, 1);
+		Assert.True(foam.shampooParticleSystem.GetComponent<Animation>().IsPlaying("shampoo_bounce"));
+	}
+
+	[Fact]
+	public void TheTowelWipesTheShampooDriesAndMovesTheStrands()
+	{
+		Player player = Salon.Start();
+		Salon.Pick(player, "Shampoo");
+		Hair hair = Salon.FrontStrand();
+		Rub(player, Salon.OnScreen(hair, 2));
 		player.Wait(0.1f);
 		ShampooParticle foam = (ShampooParticle)hair.shampooParticles[0];
-		Assert.NotNull(foam.shampooParticleSystem);
-
 		hair.wetFactor = 0.4f;
+		Vector2 tip = hair.p[3];
+
 		Salon.Pick(player, "Towel");
 		Rub(player, Salon.OnScreen(hair, 2));
 		Assert.Empty(hair.shampooParticles);
 		Assert.True(hair.wetFactor < 0.4f);
+		Assert.NotEqual(tip, hair.p[3]);
 		player.Wait(1);
 		Assert.False(foam);
 	}
