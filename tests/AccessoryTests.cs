@@ -73,4 +73,20 @@ public class AccessoryTests
 		player.Up(1);
 		player.Up(0);
 	}
+
+	[Fact]
+	public void TableAccessoriesAreCopiedOffTheTableOntoAStrand()
+	{
+		Player player = Salon.Start();
+		for (int i = 0; i < 3; i++) Salon.NextPage(player);
+		GameObject tableStar = GameObject.Find("TableStar");
+		Hair hair = Salon.FrontStrand();
+		player.Down(0, OnScreen(tableStar.transform.position));
+		Assert.False(tableStar.activeSelf);
+		Accessory star = Object.FindObjectsOfType<Accessory>().Single(a => a.parentAccessory == tableStar);
+		player.Move(0, OnScreen(hair.transform.TransformPoint(hair.p[2])), 30);
+		Assert.True(star.didLeaveTable);
+		player.Up(0);
+		Assert.Equal(hair.transform, star.transform.parent);
+	}
 }

@@ -69,12 +69,19 @@ public class ToolTests
 		Salon.Pick(player, "Scissors");
 		Hair hair = Salon.FrontStrand();
 		Vector2 middle = Salon.OnScreen(hair, 2);
+		GameObject bow = (GameObject)Object.Instantiate(Resources.Load("Accessories/Bow"));
+		bow.transform.position = hair.transform.TransformPoint(hair.customLineRenderer.m_Points[9].position);
+		Accessory accessory = bow.AddComponent<Accessory>();
+		accessory.parentGroup = Run.Find<Accessories>("AccessoryBox");
+		accessory.InstallInHair(hair);
 
 		player.Drag(middle - new Vector2(120, 0), middle + new Vector2(120, 0), 20);
 		Assert.True(hair.length < 0.8f);
+		Assert.Empty(hair.accessories);
 		Assert.NotEmpty(Object.FindObjectsOfType<HairCutoff>());
 		player.Wait(1.6f);
 		Assert.Empty(Object.FindObjectsOfType<HairCutoff>());
+		Assert.False(bow);
 	}
 
 	[Fact]
