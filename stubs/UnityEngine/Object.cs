@@ -14,10 +14,11 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
+		/// <summary>A destroyed object equals null, as in the engine; two objects are equal only when they are the same one.</summary>
 		public static bool operator ==(Object a, Object b)
 		{
-			bool aNull = a is null || a.destroyed, bNull = b is null || b.destroyed;
-			if (aNull || bNull) return aNull && bNull;
+			if (a is null) return b is null || b.destroyed;
+			if (b is null) return a.destroyed;
 			return ReferenceEquals(a, b);
 		}
 
