@@ -81,9 +81,7 @@ namespace UnityEngine
 
 		public bool IsPlaying(string name) { return states.Any(s => s.enabled && s.name == name); }
 
-		public int GetClipCount() { return states.Count; }
 
-		public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
 		public void AddClip(AnimationClip clip, string name)
 		{
@@ -92,7 +90,6 @@ namespace UnityEngine
 			if (this.clip == null) this.clip = clip;
 		}
 
-		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 
@@ -136,7 +133,6 @@ namespace UnityEngine
 			return state;
 		}
 
-		public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers) { return CrossFadeQueued(name, 0f, queue); }
 
 		public void Stop()
 		{
@@ -152,7 +148,6 @@ namespace UnityEngine
 
 		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-		public void Sample() { }
 
 		static void StopState(AnimationState s)
 		{
@@ -216,9 +211,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public float dopplerLevel = 1f;
-		public bool mute;
 		public bool playOnAwake;
 		bool playing;
 		float startedAt;
@@ -267,7 +260,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -338,7 +330,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int IgnoreRaycastLayer = 1 << 2;
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }

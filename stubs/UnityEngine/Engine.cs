@@ -23,7 +23,6 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		public static string ActiveScene { get; private set; }
 		public static bool QuitRequested { get; set; }
-		public static Action<string> SceneLoaded;
 
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed).ToList(); }
 
@@ -58,7 +57,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a message method by name; an IEnumerator it returns runs as a coroutine.</summary>
-		internal static bool Call(Behaviour b, string name, object arg, bool withArg)
+		internal static bool Call(Behaviour b, string name, object arg)
 		{
 			MethodInfo m = FindMethod(b.GetType(), name);
 			if (m == null) return false;
@@ -78,7 +77,7 @@ namespace UnityEngine
 
 		static void Message(IEnumerable<Behaviour> list, string name, object arg = null)
 		{
-			foreach (Behaviour b in list.ToList()) if (!b.destroyed) Call(b, name, arg, arg != null);
+			foreach (Behaviour b in list.ToList()) if (!b.destroyed) Call(b, name, arg);
 		}
 
 		internal static bool IsRunning(Behaviour b)
@@ -98,8 +97,7 @@ namespace UnityEngine
 
 		internal static void SetRunning(Behaviour b, bool on)
 		{
-			b.onEnableCalled = on;
-			Call(b, on ? "OnEnable" : "OnDisable", null, false);
+			Call(b, on ? "OnEnable" : "OnDisable", null);
 		}
 
 		internal static void ActivationChanged(GameObject go, List<Behaviour> before)
@@ -126,7 +124,7 @@ namespace UnityEngine
 		{
 			b.awoken = true;
 			if (b is MonoBehaviour mb && !behaviours.Contains(mb)) behaviours.Add(mb);
-			Call(b, "Awake", null, false);
+			Call(b, "Awake", null);
 			if (IsRunning(b)) SetRunning(b, true);
 		}
 
@@ -143,11 +141,11 @@ namespace UnityEngine
 		{
 			Time.Advance(dt);
 			StartNew();
-			foreach (MonoBehaviour b in Live()) if (b.started && IsRunning(b)) Call(b, "Update", null, false);
+			foreach (MonoBehaviour b in Live()) if (b.started && IsRunning(b)) Call(b, "Update", null);
 			RunCoroutines(false);
 			foreach (Animation a in Object.FindObjectsOfType<Animation>()) a.Advance(Time.deltaTime);
-			foreach (MonoBehaviour b in Live()) if (b.started && IsRunning(b)) Call(b, "LateUpdate", null, false);
-			foreach (MonoBehaviour b in Live()) if (b.started && IsRunning(b)) Call(b, "OnGUI", null, false);
+			foreach (MonoBehaviour b in Live()) if (b.started && IsRunning(b)) Call(b, "LateUpdate", null);
+			foreach (MonoBehaviour b in Live()) if (b.started && IsRunning(b)) Call(b, "OnGUI", null);
 			RunCoroutines(true);
 			EndOfFrame();
 		}
@@ -168,7 +166,7 @@ namespace UnityEngine
 				{
 					if (b.started || !IsRunning(b)) continue;
 					b.started = true;
-					Call(b, "Start", null, false);
+					Call(b, "Start", null);
 				}
 			}
 		}
@@ -198,12 +196,6 @@ namespace UnityEngine
 			routines.Add(c);
 			c.Step();
 			return c;
-		}
-
-		internal static IEnumerator Delayed(float seconds, Action action)
-		{
-			yield return new WaitForSeconds(seconds);
-			action();
 		}
 
 		static void EndOfFrame()
@@ -240,7 +232,7 @@ namespace UnityEngine
 				List<Transform> tree = go.transform.Descendants(true).ToList();
 				List<Behaviour> all = BehavioursIn(go).ToList();
 				foreach (Behaviour b in all) if (b.awoken && IsRunning(b)) SetRunning(b, false);
-				foreach (Behaviour b in all) if (b.awoken) Call(b, "OnDestroy", null, false);
+				foreach (Behaviour b in all) if (b.awoken) Call(b, "OnDestroy", null);
 				go.transform.DetachFromParent();
 				foreach (Transform t in tree)
 				{
@@ -255,7 +247,7 @@ namespace UnityEngine
 				if (c is Behaviour b && b.awoken)
 				{
 					if (IsRunning(b)) SetRunning(b, false);
-					Call(b, "OnDestroy", null, false);
+					Call(b, "OnDestroy", null);
 				}
 				Kill(c);
 				c.gameObject.components.Remove(c);
@@ -290,8 +282,7 @@ namespace UnityEngine
 			doomed.RemoveAll(d => d.Key.destroyed);
 			ActiveScene = name;
 			Load(build);
-			foreach (MonoBehaviour b in Live()) if (IsRunning(b)) Call(b, "OnLevelWasLoaded", null, false);
-			SceneLoaded?.Invoke(name);
+			foreach (MonoBehaviour b in Live()) if (IsRunning(b)) Call(b, "OnLevelWasLoaded", null);
 		}
 
 		/// <summary>Ends every object, those kept across loads and those made while ending the others too, as when the app is started anew.</summary>
@@ -378,7 +369,7 @@ namespace UnityEngine
 			foreach (Component c in src.components.Skip(1).Where(c => !c.destroyed))
 			{
 				Component nc = c is MonoBehaviour ? (Component)Activator.CreateInstance(c.GetType(), true) : (Component)c.ShallowCopy();
-				if (nc is Behaviour b) { b.awoken = b.started = b.onEnableCalled = false; b.isEnabled = ((Behaviour)c).isEnabled; }
+				if (nc is Behaviour b) { b.awoken = b.started = false; b.isEnabled = ((Behaviour)c).isEnabled; }
 				nc.gameObject = dst;
 				dst.components.Add(nc);
 				map[c] = nc;
@@ -468,7 +459,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -487,8 +477,6 @@ namespace UnityEngine
 			this.methodName = methodName;
 			if (routine != null) stack.Push(routine);
 		}
-
-		internal bool Holds(IEnumerator e) { return stack.Contains(e); }
 
 		internal void Stop()
 		{

@@ -60,19 +60,11 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
-		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Engine.Clone(original);
-			Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return copy;
-		}
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -150,7 +142,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (Behaviour b in components.OfType<MonoBehaviour>().ToList())
-				received |= Engine.Call(b, method, value, true);
+				received |= Engine.Call(b, method, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver on " + name);
 		}
@@ -181,7 +173,6 @@ namespace UnityEngine
 			return Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 	}
 
 	public class Component : Object
@@ -236,7 +227,7 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		internal bool isEnabled = true;
-		internal bool awoken, started, onEnableCalled;
+		internal bool awoken, started;
 
 		public bool enabled
 		{
@@ -257,7 +248,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
@@ -275,21 +265,10 @@ namespace UnityEngine
 
 		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines.Where(c => c.Holds(routine)).ToList()) c.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToList()) c.Stop();
 		}
 
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(Engine.Delayed(time, () => Engine.Call(this, methodName, null, false)));
-		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -10,13 +10,11 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public RenderTexture targetTexture;
 		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
 
 		public static Camera main
 		{
@@ -44,9 +42,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(ViewportToScreenPoint(p)); }
-		public Vector3 WorldToViewportPoint(Vector3 p) { return ScreenToViewportPoint(WorldToScreenPoint(p)); }
 
 		public Ray ScreenPointToRay(Vector3 p)
 		{
@@ -58,7 +53,7 @@ namespace UnityEngine
 		/// <summary>Nothing is drawn: rendering only sends OnPostRender to the camera's behaviours.</summary>
 		public void Render()
 		{
-			foreach (MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>()) Engine.Call(b, "OnPostRender", null, false);
+			foreach (MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>()) Engine.Call(b, "OnPostRender", null);
 		}
 	}
 
@@ -69,7 +64,6 @@ namespace UnityEngine
 		bool instanced;
 		public bool castShadows;
 		public bool receiveShadows;
-		public int sortingOrder;
 
 		public Material sharedMaterial
 		{
@@ -100,7 +94,6 @@ namespace UnityEngine
 		}
 
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -111,7 +104,6 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh;
 		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
 		public SkinQuality quality;
 		public bool updateWhenOffscreen;
 	}
@@ -119,14 +111,9 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		Vector3[] positions = new Vector3[0];
-		public bool useWorldSpace = true;
-		public float startWidth = 1f, endWidth = 1f;
 		public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
 		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetPosition(int index, Vector3 p) { positions[index] = p; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { }
 	}
 
 	public class MeshFilter : Component
@@ -137,8 +124,8 @@ namespace UnityEngine
 
 	public struct BoneWeight
 	{
-		public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-		public float weight0, weight1, weight2, weight3;
+		public int boneIndex0;
+		public float weight0;
 	}
 
 	/// <summary>Holds mesh data; as in the engine, the array properties hand out and take copies.</summary>
@@ -177,7 +164,6 @@ namespace UnityEngine
 			sub[submesh] = Copy(triangles);
 		}
 
-		public int[] GetTriangles(int submesh) { return Copy(sub[submesh]); }
 
 		public void RecalculateBounds()
 		{
@@ -202,7 +188,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Shader shader;
-		public int renderQueue;
 
 		public Material() { }
 		public Material(Shader shader) { this.shader = shader; }
@@ -219,7 +204,6 @@ namespace UnityEngine
 		public void SetMatrix(string property, Matrix4x4 matrix) { }
 		public void SetColor(string property, Color value) { if (property == "_Color") color = value; }
 		public void SetFloat(string property, float value) { }
-		public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; }
 	}
 
 	public class Texture : Asset
@@ -246,10 +230,6 @@ namespace UnityEngine
 
 		internal override void Copied() { pixels = (Color32[])pixels.Clone(); }
 
-		public Color GetPixel(int x, int y) { return pixels[y * w + x]; }
-		public void SetPixel(int x, int y, Color c) { pixels[y * w + x] = c; }
-		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
-		public void SetPixels32(Color32[] values) { pixels = (Color32[])values.Clone(); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
@@ -332,7 +312,6 @@ namespace UnityEngine
 
 		public RenderTexture(int width, int height, int depth) { w = width; h = height; }
 		public static RenderTexture GetTemporary(int width, int height, int depth, RenderTextureFormat format) { return new RenderTexture(width, height, depth); }
-		public static void ReleaseTemporary(RenderTexture t) { }
 		public bool Create() { return true; }
 		public void Release() { }
 	}
@@ -350,7 +329,6 @@ namespace UnityEngine
 		public string deviceName;
 		public bool isPlaying { get; private set; }
 		public int videoRotationAngle { get { return 0; } }
-		public float requestedFPS;
 
 		public WebCamTexture() { w = 640; h = 480; }
 		public WebCamTexture(int width, int height) { w = width; h = height; }
@@ -363,12 +341,9 @@ namespace UnityEngine
 	public static class GL
 	{
 		public const int QUADS = 7;
-		public const int TRIANGLES = 4;
-		public const int LINES = 1;
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void LoadPixelMatrix() { }
-		public static void LoadOrtho() { }
 		public static void Viewport(Rect r) { }
 		public static void Begin(int mode) { }
 		public static void Vertex3(float x, float y, float z) { }
@@ -378,7 +353,6 @@ namespace UnityEngine
 
 	public class GUIElement : Behaviour
 	{
-		public bool HitTest(Vector3 screenPosition) { return enabled && GetScreenRect().Contains(screenPosition); }
 
 		/// <summary>The element's position is a viewport point; its scale is a share of the screen.</summary>
 		public virtual Rect GetScreenRect()
@@ -431,16 +405,12 @@ namespace UnityEngine
 		public float startLifetime = 1f;
 		public float emissionRate = 10f;
 		public Color startColor = Color.white;
-		public float startSize = 1f;
-		public float startSpeed = 1f;
 		internal bool emitting = true;
 		bool playing;
 		float startedAt, stoppedAt = float.NegativeInfinity;
 
 		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 		public bool isPlaying { get { return playing && (loop || Time.time - startedAt < duration); } }
-		public bool isStopped { get { return !IsAlive(); } }
-		public int particleCount { get { return isPlaying && emitting ? Mathf.Max(1, (int)emissionRate) : 0; } }
 
 		public void Play() { playing = true; startedAt = Time.time; }
 		public void Play(bool withChildren) { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.Play(); }
@@ -453,7 +423,6 @@ namespace UnityEngine
 
 		public void Pause() { playing = false; }
 		public void Clear() { stoppedAt = float.NegativeInfinity; }
-		public void Emit(int count) { stoppedAt = Time.time; }
 
 		public bool IsAlive()
 		{

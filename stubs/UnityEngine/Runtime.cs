@@ -10,9 +10,7 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime { get; private set; }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
 		public static float time { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
 		/// <summary>Advances by the host's frames, unscaled.</summary>
@@ -50,11 +48,8 @@ namespace UnityEngine
 		public static bool multiTouchEnabled = true;
 		static bool mouseDown;
 
-		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseDown; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 
 		public static void Set(Touch[] current, bool mouseButton, Vector3 mouse, params KeyCode[] pressed)
 		{
@@ -74,7 +69,6 @@ namespace UnityEngine
 		public static int height = 768;
 		public static float dpi = 132f;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout;
 	}
 
 	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
@@ -112,7 +106,6 @@ namespace UnityEngine
 		}
 
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-		public static string loadedLevelName { get { return Engine.ActiveScene; } }
 
 		public static void Quit()
 		{
@@ -151,13 +144,9 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
 		public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
 		public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static void SetString(string key, string value) { Values[key] = value; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 
 		public static void Save()
 		{
@@ -226,13 +215,10 @@ namespace UnityEngine
 		public static bool Quiet = Environment.GetEnvironmentVariable("GAME_LOG") != "1";
 
 		public static void Log(object message) { if (!Quiet) Console.Error.WriteLine(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { if (!Quiet) Console.Error.WriteLine("warning: " + message); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Errors.Add(message?.ToString()); Console.Error.WriteLine("error: " + message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception e) { Errors.Add(e.ToString()); Console.Error.WriteLine("exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 }
 
@@ -267,7 +253,6 @@ namespace UnityEngine
 		}
 
 		public static string deviceModel { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
 	}
 }

@@ -34,13 +34,11 @@ namespace UnityEngine.EventSystems
 {
 	public class EventSystem : MonoBehaviour
 	{
-		public static EventSystem current { get { return Object.FindObjectOfType<EventSystem>(); } }
 	}
 
 	public class PointerEventData
 	{
 		public Vector2 position;
-		public int pointerId;
 	}
 
 	public interface IEventSystemHandler { }
@@ -61,7 +59,6 @@ namespace UnityEngine.UI
 	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 
 		/// <summary>The fade is not drawn: its target alpha is set on the canvas renderer at once.</summary>
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -121,7 +118,6 @@ namespace UnityEngine.Purchasing
 		public decimal localizedPrice;
 		public string isoCurrencyCode;
 		public string localizedPriceString;
-		public string localizedTitle;
 	}
 
 	public class Product
