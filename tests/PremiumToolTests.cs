@@ -48,15 +48,21 @@ public class PremiumToolTests
 		Assert.True(hair.frizzFactor > 0.1f);
 	}
 
+	static Hair ShaveAtTheRoot(Player player)
+	{
+		Hair hair = Salon.FrontStrand();
+		Salon.Pick(player, "Clippers");
+		Hold(player, Salon.OnScreen(hair, 0), 0.2f);
+		Assert.True(hair.isShaved);
+		return hair;
+	}
+
 	[Fact]
 	public void ClippersShaveAtTheRootAndCutElsewhere()
 	{
 		Player player = PremiumTools();
-		Hair hair = Salon.FrontStrand();
+		Hair hair = ShaveAtTheRoot(player);
 		Hair other = Salon.Holder.hairs[0];
-		Salon.Pick(player, "Clippers");
-		Hold(player, Salon.OnScreen(hair, 0), 0.2f);
-		Assert.True(hair.isShaved);
 		Assert.Equal(0.08f, hair.length, 3);
 
 		Vector2 middle = Salon.OnScreen(other, 2);
@@ -70,11 +76,8 @@ public class PremiumToolTests
 	public void GrowLengthensUpToTheMaximumAndRegrowsShavedStrands()
 	{
 		Player player = PremiumTools();
-		Hair hair = Salon.FrontStrand();
+		Hair hair = ShaveAtTheRoot(player);
 		Hair other = Salon.Holder.hairs[0];
-		Salon.Pick(player, "Clippers");
-		Hold(player, Salon.OnScreen(hair, 0), 0.2f);
-		Assert.True(hair.isShaved);
 
 		Salon.Pick(player, "Grower");
 		Hold(player, Salon.OnScreen(hair, 0), 0.5f);

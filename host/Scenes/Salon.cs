@@ -29,7 +29,7 @@ namespace Host
 			Shop shop = Shop();
 			SalonSounds();
 			SalonParticles();
-			GameObject wallpaper = PhotoBooth(cameraHolder, shop);
+			PhotoBooth(cameraHolder);
 			ToolsTable(cameraHolder);
 			Surroundings();
 
@@ -195,7 +195,7 @@ namespace Host
 			page.Add<ToolGroupAccessories>();
 		}
 
-		static GameObject PhotoBooth(GameObject cameraHolder, Shop shop)
+		static void PhotoBooth(GameObject cameraHolder)
 		{
 			GameObject page = Build.Object("PhotoBooth", null, -6, 0.95f, 0.6f);
 			Build.Object("PhotoBoothWallpaper", null, -6, 1.6f, -1).Quad();
@@ -216,7 +216,6 @@ namespace Host
 			GameObject cameraPhoto = Build.Object("CameraPhoto", cameraHolder);
 			cameraPhoto.transform.localRotation = Quaternion.Euler(0, 180, 0);
 			cameraPhoto.Add<Camera>(c => { c.enabled = false; c.targetTexture = new RenderTexture(512, 384, 16); });
-			return wallpaper;
 		}
 
 		static void Surroundings()
