@@ -7,9 +7,6 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		/// <summary>The table's pages by their x: the first three and the accessory box are free, the last premium.</summary>
-		public static readonly string[] SalonPages = { "ToolsPage", "PaintPage", "PhotoPage", "AccessoryPage", "PremiumToolsPage" };
-
 		static void Salon()
 		{
 			GameObject cameraHolder = Build.Object("CameraHolder", null, 0, 1.6f, 2.3f);
@@ -90,6 +87,7 @@ namespace Host
 			return page.Add<T>(g => { g.defaultState = state; g.cameraPosition = new ToolGroupPosition { freeState = x, premiumState = x }; });
 		}
 
+		/// <summary>The table's pages lie left of each other in x: tools, paint, photo, accessories (all free), then premium tools.</summary>
 		static void ToolsTable(GameObject cameraHolder)
 		{
 			GameObject table = Build.Object("ToolsTable", null, 0, 0.85f, 0.6f);
