@@ -31,7 +31,6 @@ public class ParentalLockUnity : MonoBehaviour {
 	public static ParentalLockUnity Instance { get; private set; }
 
 	public Text Challenge;
-	public Text Entered;
 	/// <summary>
 	/// The button at index i keys in the digit i.
 	/// </summary>
@@ -82,7 +81,6 @@ public class ParentalLockUnity : MonoBehaviour {
 		}
 		entered = "";
 		Challenge.text = words;
-		Entered.text = "";
 	}
 
 	public void Shake() {
@@ -108,7 +106,6 @@ public class ParentalLockUnity : MonoBehaviour {
 			return;
 		}
 		entered += digit;
-		Entered.text = new string('*', entered.Length);
 		if (entered.Length == digits.Length) {
 			ChangeState(entered == digits ? State.Success : State.Failure);
 		}

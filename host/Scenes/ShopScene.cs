@@ -38,7 +38,6 @@ namespace Host
 			ParentalLockUnity parentalLock = gate.Add<ParentalLockUnity>(p =>
 			{
 				p.Challenge = Build.Label("Challenge", gate);
-				p.Entered = Build.Label("Entered", gate);
 				p.DigitButtons = new Button[10];
 				for (int i = 0; i < 10; i++) p.DigitButtons[i] = Build.Button("Digit" + i, gate);
 				p.CloseButton = Build.Button("GateCloseButton", gate);
