@@ -134,9 +134,10 @@ namespace Host
 			return Camera.main.WorldToScreenPoint(collider.bounds.center);
 		}
 
-		/// <summary>What the device's native side sends the game.</summary>
+		/// <summary>What the device's native side sends the game: it talks only to the SDK's MelreDor object.</summary>
 		public void Send(string objectName, string method, string arg)
 		{
+			if (objectName != "MelreDor") throw new ArgumentException("the native side sends only to MelreDor");
 			GameObject go = GameObject.Find(objectName) ?? throw new ArgumentException("no active object " + objectName);
 			go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
 			Frame();

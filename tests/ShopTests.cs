@@ -10,6 +10,8 @@ public class ShopTests
 	{
 		Player player = Salon.Start();
 		Shop shop = Run.Find<Shop>("Shop");
+		Transform button = GameObject.Find("ShopButton").transform;
+		Vector3 at = button.position;
 		player.Click("ShopButtonButton");
 		Assert.True(shop.IsVisible);
 		Assert.False(FingerGestures.Instance.enabled);
@@ -29,12 +31,15 @@ public class ShopTests
 		Assert.False(GameObject.Find("ParentalLock"));
 		Assert.Equal("Error", Run.Find<MessagePanel>("MessagePanel").Title.text);
 		Assert.StartsWith("Something went wrong.", Run.Find<MessagePanel>("MessagePanel").Body.text);
+		Assert.Throws<System.ArgumentException>(() => player.Execute("send Shop RestorePremium"));
 		Assert.Equal(FreemiumState.Free, SharedGameState.Instance.FreemiumState);
 
 		player.Click("CloseButton");
 		player.Wait(0.5f);
 		Assert.False(shop.IsVisible);
 		Assert.True(GameObject.Find("ShopButton"));
+		Assert.Equal(at, button.position);
+		Assert.Equal(Vector3.one, button.lossyScale);
 		Assert.True(FingerGestures.Instance.enabled);
 	}
 

@@ -16,7 +16,7 @@ namespace Host
 			Shop shop = root.Add<Shop>();
 			root.Add<ShopAnimations>();
 
-			GameObject button = Build.Object("ShopButton", root);
+			GameObject button = Build.Object("ShopButton");
 			Build.Button("ShopButtonButton", button).gameObject.Add<ButtonScaleFx>();
 
 			GameObject panelObject = Build.Object("ShopPanel", root);
