@@ -59,16 +59,14 @@ public class ToolPaint : ToolImplementation
 
 	private void Paint(Vector3 mousePosition, Hair hair, float dt)
 	{
-		mousePosition = hair.transform.InverseTransformPoint(mousePosition);
 		foreach (ShampooParticle particle in hair.shampooParticles)
 		{
-			// The pointer has been moved into this strand's local space, while the bubble position
-			// is in world space.
-			if (Vector3.Distance(particle.transform.position, mousePosition) < 0.2f)
+			if (Vector3.Distance(particle.shampooParticleSystem.transform.position, mousePosition) < 0.2f)
 			{
 				particle.Paint(SharedGameState.Instance.activeColor);
 			}
 		}
+		mousePosition = hair.transform.InverseTransformPoint(mousePosition);
 		if (hair.customLineRenderer.isInvisible)
 		{
 			return;

@@ -28,6 +28,7 @@ public class TouchHandler : MonoBehaviour {
 
 		GameObject table = GameObject.Find("UseToolCollider");
 		salonCollider = table.GetComponent<Collider>();
+		interactiveTools.AddRange(GameObject.FindGameObjectsWithTag("InteractiveTools"));
 
 		GameObject headColl = GameObject.Find("HeadCollider");
 		ignoreRayCast.Add(headColl);

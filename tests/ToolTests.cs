@@ -18,19 +18,29 @@ public class ToolTests
 	}
 
 	[Fact]
-	public void TheSprayColoursTheStrandsUnderIt()
+	public void TheSprayColoursTheStrandsAndTheBubblesUnderIt()
 	{
 		Player player = Salon.Start();
+		Salon.Pick(player, "Shampoo");
+		Hair hair = Salon.FrontStrand();
+		Hair far = Salon.Holder.hairs.OrderBy(h => Vector2.Distance(Salon.OnScreen(h, 3), Salon.OnScreen(hair, 3))).Last();
+		Rub(player, Salon.OnScreen(hair, 1));
+		Rub(player, Salon.OnScreen(far, 1));
 		Salon.NextPage(player);
 		Salon.Pick(player, "BlueBucket");
-		Hair hair = Salon.FrontStrand();
 		Assert.True(hair.tipColor.r > hair.tipColor.b);
 
 		Rub(player, Salon.OnScreen(hair, 3));
 		Assert.True(hair.tipColor.b > hair.tipColor.r);
 		Assert.Equal((Color32)hair.tipColor, hair.customLineRenderer.m_Points[9].color);
 		Assert.Equal(SharedGameState.Instance.activeCanColor, Run.Find<ParticleSystem>("SprayColorParticle").startColor);
+		Rub(player, Salon.OnScreen(hair, 1));
+		Assert.All(new[] { hair, far }, h => Assert.NotEmpty(h.shampooParticles));
+		Assert.All(hair.shampooParticles.Cast<ShampooParticle>(), s => Assert.True(Tint(s).b > Tint(s).r));
+		Assert.All(far.shampooParticles.Cast<ShampooParticle>(), s => Assert.Equal(Color.white, Tint(s)));
 	}
+
+	static Color Tint(ShampooParticle bubble) { return bubble.shampooParticleSystem.GetComponent<MeshFilter>().sharedMesh.colors[0]; }
 
 	[Fact]
 	public void TheShowerWetsAndRinsesThenTheHandleSwingsBack()
@@ -90,7 +100,10 @@ public class ToolTests
 		Player player = Salon.Start();
 		Hair hair = Salon.FrontStrand();
 		hair.wetFactor = 0.4f;
-		Salon.Pick(player, "Dryer");
+		player.Down(0, player.PointOf("WallDryer"));
+		Assert.Equal(ActiveTool.kBlowDry, SharedGameState.Instance.activeTool);
+		Assert.True(GameObject.Find("WallDryer").GetComponent<Animation>().IsPlaying("active"));
+		player.Up(0);
 		Vector2 tip = hair.p[3];
 
 		player.Down(0, Salon.OnScreen(hair, 2) + new Vector2(20, 0));

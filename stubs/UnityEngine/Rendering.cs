@@ -116,10 +116,25 @@ namespace UnityEngine
 		public void SetPosition(int index, Vector3 p) { positions[index] = p; }
 	}
 
+	/// <summary>As in the engine, the first read of mesh gives this filter its own copy; sharedMesh stays shared.</summary>
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
+		Mesh shared;
+		bool instanced;
+		public Mesh sharedMesh { get { return shared; } set { shared = value; instanced = false; } }
+
+		public Mesh mesh
+		{
+			get
+			{
+				if (!instanced) shared = shared == null ? new Mesh() : Object.Instantiate(shared);
+				instanced = true;
+				return shared;
+			}
+			set { shared = value; instanced = true; }
+		}
+
+		internal override void Copied(Func<object, object> map) { instanced = false; }
 	}
 
 	public struct BoneWeight
@@ -175,6 +190,7 @@ namespace UnityEngine
 
 		public void RecalculateNormals() { n = Enumerable.Repeat(Vector3.back, v.Length).ToArray(); }
 		public void Optimize() { }
+		internal override void Copied() { sub = (int[][])sub.Clone(); }
 		public void Clear() { v = new Vector3[0]; n = new Vector3[0]; t = new Vector2[0]; c = new Color[0]; c32 = new Color32[0]; sub = new[] { new int[0] }; }
 	}
 
