@@ -28,7 +28,7 @@ public class HairSaveData
 		data.name = reader.ReadString();
 
 		// Factors are stored as bytes in hundredths, so the saved range is 0..2.55 and finer
-		// detail is cut off. For example, a length of 1.237 saves as 123 and loads as 1.23.
+		// detail is rounded off. For example, a length of 1.237 saves as 124 and loads as 1.24.
 		data.curlFactor = reader.ReadByte() / 100f;
 		data.frizzFactor = reader.ReadByte() / 100f;
 		data.length = reader.ReadByte() / 100f;  
@@ -60,9 +60,9 @@ public class HairSaveData
 		
 		// A byte cast of a value of 2.56 or more does not clamp, and negatives do not either, so
 		// such values reload wrong.
-		writer.Write ((byte) (curlFactor*100));
-		writer.Write ((byte) (frizzFactor*100));
-		writer.Write ((byte) (length*100));
+		writer.Write ((byte) Mathf.Round(curlFactor*100));
+		writer.Write ((byte) Mathf.Round(frizzFactor*100));
+		writer.Write ((byte) Mathf.Round(length*100));
 		writer.Write (isShaved);
 		
 		for (int i = 0; i < 4; i++) {

@@ -58,7 +58,8 @@ public class SalonExtrasTests
 	{
 		Player player = Salon.Start();
 		Hair hair = Salon.FrontStrand();
-		hair.curlFactor = 0.42f;
+		hair.curlFactor = 0.2899f;
+		hair.length = 0.7199f;
 		hair.tipColor = new Color32(10, 200, 30, 255);
 		Run.Find<SaveHair>("Debug").showSaveButton = true;
 		player.Tap(new Vector2(50, Screen.height - 25));
@@ -71,7 +72,8 @@ public class SalonExtrasTests
 		player.Start("Salon");
 		player.Wait(0.1f);
 		Hair loaded = Salon.Holder.hairs.First(h => h.name == hair.name);
-		Assert.Equal(0.42f, loaded.curlFactor, 2);
+		Assert.Equal(0.29f, loaded.curlFactor, 2);
+		Assert.Equal(0.72f, loaded.length, 2);
 		Assert.Equal(new Color32(10, 200, 30, 255), loaded.tipColor);
 	}
 }
