@@ -16,14 +16,20 @@ public class ReactionTests
 		for (int i = 0; i < 8 * Player.FramesPerSecond && !animation.IsPlaying("blink"); i++) player.Frame();
 		Assert.True(animation.IsPlaying("blink"));
 
-		Transform face = GameObject.Find("face").transform;
+		Transform face = GameObject.Find("face").transform, head = GameObject.Find("head").transform;
 		Vector3 rest = face.localPosition;
-		player.Down(0, new Vector2(900, 600));
-		player.Wait(1);
-		Assert.True(Vector3.Distance(rest, face.localPosition) > 0.001f);
-		player.Up(0);
-		player.Wait(2);
-		Assert.True(Vector3.Distance(rest, face.localPosition) < 0.0005f);
+		foreach (float x in new[] { 900f, 124f })
+		{
+			float faceAt = Camera.main.WorldToScreenPoint(face.position).x, headAt = Camera.main.WorldToScreenPoint(head.position).x;
+			player.Down(0, new Vector2(x, 600));
+			player.Wait(1);
+			Assert.True(Vector3.Distance(rest, face.localPosition) > 0.001f);
+			Assert.True((Camera.main.WorldToScreenPoint(face.position).x - faceAt) * (x - 512) > 0);
+			Assert.True((Camera.main.WorldToScreenPoint(head.position).x - headAt) * (x - 512) > 0);
+			player.Up(0);
+			player.Wait(2);
+			Assert.True(Vector3.Distance(rest, face.localPosition) < 0.0005f);
+		}
 
 		Salon.NextPage(player);
 		Salon.Pick(player, "RedBucket");

@@ -1,5 +1,6 @@
 // The host's character prefabs (Characters/<model>, <model>_low and <model>_Sounds): a head with the
 // face parts and hair strands the code looks up, and the character's animation clips. No art.
+// Its axes are the world's, as the follow animations assume; the face and front strands lie toward +z, the salon camera.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -30,7 +31,6 @@ namespace Host
 		static GameObject Character(string model, int strands, bool beard)
 		{
 			GameObject root = Build.Object(model, null, 0, 1.45f, 0);
-			root.transform.localRotation = Quaternion.Euler(0, 180, 0);
 			List<AnimationClip> clips = new List<AnimationClip>
 			{
 				Build.Clip("enter", 1.5f), Build.Clip("select", 1.5f), Build.Clip("blink", 0.3f), Build.Clip("reaction1", 1f, WrapMode.Default, posed),
@@ -46,9 +46,9 @@ namespace Host
 			animation.playAutomatically = true;
 
 			GameObject head = Build.Object("head", root, 0, 0.3f, 0);
-			GameObject face = Build.Object("face", head, 0, 0, -0.05f);
+			GameObject face = Build.Object("face", head, 0, 0, 0.05f);
 			for (int i = 0; i < faceParts.Length; i++)
-				Build.Object(faceParts[i], face, faceParts[i][0] == 'l' ? -0.08f : 0.08f, i < 2 ? 0.05f : 0.1f, -0.02f);
+				Build.Object(faceParts[i], face, faceParts[i][0] == 'l' ? -0.08f : 0.08f, i < 2 ? 0.05f : 0.1f, 0.02f);
 			Build.Object("HeadHairGroup", head).Quad();
 
 			for (int i = 0; i < strands; i++)
@@ -64,7 +64,7 @@ namespace Host
 		static void Strand(GameObject parent, string name, string tag, float angle, float radius, bool back)
 		{
 			float a = angle * Mathf.Deg2Rad;
-			GameObject strand = Build.Object(name, parent, Mathf.Sin(a) * radius, Mathf.Cos(a) * radius, back ? 0.01f : -0.01f).Tagged(tag);
+			GameObject strand = Build.Object(name, parent, Mathf.Sin(a) * radius, Mathf.Cos(a) * radius, back ? -0.01f : 0.01f).Tagged(tag);
 			strand.transform.localRotation = Quaternion.Euler(0, 0, -angle);
 			strand.transform.localScale = Vector3.one * 0.05f;
 			strand.Add<HairInfo>(h =>
