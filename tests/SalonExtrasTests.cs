@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
@@ -28,24 +29,45 @@ public class SalonExtrasTests
 	}
 
 	[Fact]
-	public void TheClockTheOutdoorsThePassersByAndTheRadio()
+	public void TheClockAndTheOutdoorsFollowTheTimeOfDay()
 	{
-		Player player = Salon.Start();
+		Salon.Start();
 		DateTime now = DateTime.Now;
 		float hours = (now.Hour % 12 + now.Minute / 60f) / 12f * 360f;
 		float difference = (GameObject.Find("HoursArm").transform.rotation.eulerAngles.z - hours + 540f) % 360f - 180f;
 		Assert.InRange(difference, -1f, 1f);
-		Color outdoor = SharedGameState.Instance.outdoorColor;
-		Assert.Equal(outdoor, GameObject.Find("OutdoorWalls").GetComponent<Renderer>().material.color);
+		Assert.Equal(SharedGameState.Instance.outdoorColor, GameObject.Find("OutdoorWalls").GetComponent<Renderer>().material.color);
+	}
 
+	[Fact]
+	public void PassersByCrossOutsideTheWindowOnePerDirectionAndLane()
+	{
+		Player player = Run.Fresh("Salon");
+		OutdoorObjects outdoors = Run.Find<OutdoorObjects>("OutdoorObjects");
 		OutdoorObject passerBy = UnityEngine.Object.FindObjectsOfType<OutdoorObject>().First();
-		Assert.Equal(outdoor, passerBy.mesh.GetComponent<Renderer>().material.color);
-		if (passerBy.soundClip.Length > 0) Assert.True(passerBy.GetComponent<AudioSource>().isPlaying);
+		Assert.Equal(SharedGameState.Instance.outdoorColor, passerBy.mesh.GetComponent<Renderer>().material.color);
+		Assert.True(passerBy.GetComponent<AudioSource>().isPlaying);
 		Vector3 start = passerBy.transform.position;
-		player.Wait(8);
+		HashSet<OutdoorObject> seen = new HashSet<OutdoorObject>();
+		for (int i = 0; i < 10 * Player.FramesPerSecond; i++)
+		{
+			OutdoorObject[] all = UnityEngine.Object.FindObjectsOfType<OutdoorObject>();
+			Assert.InRange(all.Length, 1, 2);
+			foreach (OutdoorObject o in all)
+			{
+				Assert.InRange(o.transform.position.z, GameObject.Find("OutdoorWalls").transform.position.z, GameObject.Find("Clock").transform.position.z);
+				if (seen.Add(o)) Assert.Equal(Mathf.Abs(o.transform.position.x - outdoors.spawnPosition2.x) < 0.5f, o.goingLeft);
+			}
+			if (all.Length == 2 && all[0].layer == all[1].layer) Assert.NotEqual(all[0].goingLeft, all[1].goingLeft);
+			player.Frame();
+		}
 		Assert.True(!passerBy || passerBy.transform.position != start);
-		Assert.InRange(UnityEngine.Object.FindObjectsOfType<OutdoorObject>().Length, 1, 2);
+	}
 
+	[Fact]
+	public void TheRadioToggles()
+	{
+		Player player = Salon.Start();
 		AudioSource radio = Run.Find<AudioSource>("Radio");
 		player.Tap(player.PointOf("Radio"));
 		Assert.True(radio.isPlaying);

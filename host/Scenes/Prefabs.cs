@@ -50,7 +50,7 @@ namespace Host
 					GameObject go = Build.Object(passerBy);
 					GameObject mesh = Build.Object(passerBy + "Mesh", go).Quad();
 					mesh.Clips(Build.Clip("idle", 1f, WrapMode.Loop)).Play("idle");
-					go.Add<OutdoorObject>(o => { o.mesh = mesh; o.soundClip = passerBy.ToLowerInvariant(); o.speed = passerBy == "Car" || passerBy == "Bus" ? 3 : 1; o.zOffsetLeft = 2.4f; o.zOffsetRight = 2.6f; });
+					go.Add<OutdoorObject>(o => { o.mesh = mesh; o.soundClip = passerBy.ToLowerInvariant(); o.speed = passerBy == "Car" || passerBy == "Bus" ? 3 : 1; o.zOffsetLeft = -2.4f; o.zOffsetRight = -2.6f; });
 					return go;
 				});
 			}

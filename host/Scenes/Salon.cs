@@ -240,8 +240,8 @@ namespace Host
 				o.maxNumberOfObjects = 2;
 				o.cars.AddRange(new[] { "Car", "Bus" });
 				o.pedestrians.AddRange(new[] { "Walker", "Dog" });
-				o.spawnPosition1 = new Vector3(-16, 1.8f, -2.5f);
-				o.spawnPosition2 = new Vector3(4, 1.8f, -2.5f);
+				o.spawnPosition1 = new Vector3(4, 1.8f, -2.5f);
+				o.spawnPosition2 = new Vector3(-16, 1.8f, -2.5f);
 			});
 			GameObject radio = Build.Object("Radio", null, -1.6f, 2.2f, -0.5f).Box(0.3f, 0.2f, 0.2f);
 			radio.Sound("radio_song", true);
