@@ -48,7 +48,6 @@ namespace UnityEngine
 		}
 
 		public void AddMixingTransform(Transform mix) { mixing.Add(mix); }
-		public void AddMixingTransform(Transform mix, bool recursive) { mixing.Add(mix); }
 
 		public static implicit operator bool(AnimationState s) { return s != null; }
 
@@ -113,9 +112,7 @@ namespace UnityEngine
 
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
 
-		public AnimationState CrossFadeQueued(string name) { return CrossFadeQueued(name, 0.3f, QueueMode.CompleteOthers); }
 		public AnimationState CrossFadeQueued(string name, float fadeLength) { return CrossFadeQueued(name, fadeLength, QueueMode.CompleteOthers); }
 
 		/// <summary>Plays the clip after the ones playing now (or at once); a queued copy of the state is returned.</summary>
@@ -145,9 +142,6 @@ namespace UnityEngine
 			AnimationState s = this[name];
 			if (s != null) StopState(s);
 		}
-
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 
 		static void StopState(AnimationState s)
 		{
@@ -221,20 +215,7 @@ namespace UnityEngine
 		public float time { get { return isPlaying ? (Time.time - startedAt) % Math.Max(clip.length, 1e-3f) : 0f; } }
 
 		public void Play() { playing = clip != null; startedAt = Time.time; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-
-		public void PlayOneShot(AudioClip c, float volumeScale)
-		{
-			if (c == null) return;
-			if (!isPlaying) { clip = clip ?? c; }
-			LastOneShot = c;
-		}
-
-		/// <summary>The clip last played as a one-shot (there is no sound output to hear it on).</summary>
-		public AudioClip LastOneShot { get; private set; }
 
 		void Awake()
 		{
@@ -245,7 +226,6 @@ namespace UnityEngine
 	public class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public struct RaycastHit
@@ -332,18 +312,12 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
 
 		/// <summary>The nearest hit among the enabled colliders of active objects in the mask.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
 		{
 			hit = RaycastAll(ray, maxDistance, layerMask).FirstOrDefault();
 			return hit.collider != null;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity)
-		{
-			return Raycast(new Ray(origin, direction), out hit, maxDistance);
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)

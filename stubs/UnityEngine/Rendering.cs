@@ -218,8 +218,6 @@ namespace UnityEngine
 
 		public bool SetPass(int pass) { return true; }
 		public void SetMatrix(string property, Matrix4x4 matrix) { }
-		public void SetColor(string property, Color value) { if (property == "_Color") color = value; }
-		public void SetFloat(string property, float value) { }
 	}
 
 	public class Texture : Asset
@@ -328,8 +326,6 @@ namespace UnityEngine
 
 		public RenderTexture(int width, int height, int depth) { w = width; h = height; }
 		public static RenderTexture GetTemporary(int width, int height, int depth, RenderTextureFormat format) { return new RenderTexture(width, height, depth); }
-		public bool Create() { return true; }
-		public void Release() { }
 	}
 
 	public struct WebCamDevice

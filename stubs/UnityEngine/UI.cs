@@ -15,7 +15,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction a) { listeners.Add(a); }
 		public void RemoveListener(UnityAction a) { listeners.Remove(a); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
 	}
 
@@ -25,7 +24,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
 		public void AddListener(UnityAction<T> a) { listeners.Add(a); }
 		public void RemoveListener(UnityAction<T> a) { listeners.Remove(a); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T value) { foreach (UnityAction<T> a in listeners.ToList()) a(value); }
 	}
 }
@@ -44,7 +42,6 @@ namespace UnityEngine.EventSystems
 	public interface IEventSystemHandler { }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -53,7 +50,6 @@ namespace UnityEngine.UI
 	{
 		float alpha = 1f;
 		public void SetAlpha(float a) { alpha = a; }
-		public float GetAlpha() { return alpha; }
 	}
 
 	public class Graphic : MonoBehaviour
@@ -159,20 +155,10 @@ namespace UnityEngine
 			return m.Invoke(null, args);
 		}
 
-		public void Call(string method, params object[] args) { Send(method, args); }
-		public T Call<T>(string method, params object[] args) { return Convert<T>(Send(method, args)); }
 		public void CallStatic(string method, params object[] args) { Send(method, args); }
-		public T CallStatic<T>(string method, params object[] args) { return Convert<T>(Send(method, args)); }
-		public T Get<T>(string field) { return GetStatic<T>(field); }
 
 		/// <summary>A Java object field (such as the current activity) is handed out as an object named after it.</summary>
-		public T GetStatic<T>(string field)
-		{
-			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(className + "." + field);
-			return Convert<T>(Send("get_" + field, new object[0]));
-		}
-
-		static T Convert<T>(object o) { return o == null ? default(T) : (T)o; }
+		public T GetStatic<T>(string field) where T : AndroidJavaObject { return (T)new AndroidJavaObject(className + "." + field); }
 
 		public void Dispose() { }
 	}

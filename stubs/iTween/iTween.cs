@@ -30,11 +30,6 @@ public class iTween : MonoBehaviour
 	public static void ScaleFrom(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale, true); }
 	public static void RotateBy(GameObject target, Hashtable args) { Launch(target, args, Kind.Rotate, false); }
 
-	public static void Stop(GameObject target)
-	{
-		foreach (iTween t in target.GetComponents<iTween>()) Destroy(t);
-	}
-
 	static void Launch(GameObject target, Hashtable args, Kind kind, bool reversed)
 	{
 		iTween t = target.AddComponent<iTween>();
@@ -114,7 +109,6 @@ public class iTween : MonoBehaviour
 	{
 		switch (name)
 		{
-			case "linear": return t => t;
 			case "easeInQuad": return t => t * t;
 			case "easeOutQuad": return t => t * (2f - t);
 			case "easeInQuart": return t => t * t * t * t;
