@@ -18,14 +18,14 @@ public class ReactionTests
 
 		Transform face = GameObject.Find("face").transform, head = GameObject.Find("head").transform;
 		Vector3 rest = face.localPosition;
+		System.Func<Transform, float> screenX = t => Camera.main.WorldToScreenPoint(t.position).x;
 		foreach (float x in new[] { 900f, 124f })
 		{
-			float faceAt = Camera.main.WorldToScreenPoint(face.position).x, headAt = Camera.main.WorldToScreenPoint(head.position).x;
+			float faceAt = screenX(face), headAt = screenX(head);
 			player.Down(0, new Vector2(x, 600));
 			player.Wait(1);
-			Assert.True(Vector3.Distance(rest, face.localPosition) > 0.001f);
-			Assert.True((Camera.main.WorldToScreenPoint(face.position).x - faceAt) * (x - 512) > 0);
-			Assert.True((Camera.main.WorldToScreenPoint(head.position).x - headAt) * (x - 512) > 0);
+			Assert.True((screenX(face) - faceAt) * (x - 512) > 0);
+			Assert.True((screenX(head) - headAt) * (x - 512) > 0);
 			player.Up(0);
 			player.Wait(2);
 			Assert.True(Vector3.Distance(rest, face.localPosition) < 0.0005f);

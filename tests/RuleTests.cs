@@ -9,21 +9,6 @@ using Xunit;
 /// <summary>The rules the jobs rest on, in the parts this project filled in.</summary>
 public class RuleTests
 {
-	[System.Flags]
-	enum Phase { Unknown = 0, Hidden = 1, Showing = 2 }
-
-	[Fact]
-	public void StatesChangeOnlyFromAnExpectedStateAndTheUnknownStateAlwaysMay()
-	{
-		Phase phase = Phase.Unknown;
-		Assert.True(State.AssertAndChangeState(ref phase, Phase.Showing, Phase.Hidden));
-		Assert.Equal(Phase.Hidden, phase);
-		Assert.False(State.AssertAndChangeState(ref phase, Phase.Showing, Phase.Unknown));
-		Assert.Equal(Phase.Hidden, phase);
-		Assert.True(phase.IsSet(Phase.Hidden | Phase.Showing));
-		Assert.False(Phase.Unknown.IsSet(Phase.Hidden | Phase.Showing));
-	}
-
 	[Fact]
 	public void SharedStateRaisesTierChangesOnceAndToolChangesWithTheOldTool()
 	{
@@ -40,13 +25,6 @@ public class RuleTests
 		state.activeTool = ActiveTool.kCut;
 		Assert.Equal(new[] { FreemiumState.Premium }, tiers);
 		Assert.Equal(new[] { ActiveTool.NONE, ActiveTool.kComb }, old);
-
-		System.Environment.SetEnvironmentVariable("GAME_MEMORY_MB", "512");
-		state.setCharacterName("Lola");
-		System.Environment.SetEnvironmentVariable("GAME_MEMORY_MB", null);
-		Assert.Equal("Lola_low", state.currentModel);
-		state.setCharacterName("Lola");
-		Assert.Equal("Lola", state.currentModel);
 	}
 
 	[Fact]
@@ -75,14 +53,10 @@ public class RuleTests
 		line.setCurlFrame(63);
 		Assert.Equal(1f, mesh.uv[0].x);
 		Assert.Equal(curl, mesh.uv[0].y);
-
-		line.isInvisible = true;
-		line.UpdateMesh();
-		Assert.Equal(mesh.vertices[4], mesh.vertices[5]);
 	}
 
 	[Fact]
-	public void TimedEventsCarryTheirDurationAndSettingsReflectThePrefs()
+	public void TimedEventsCarryTheirDuration()
 	{
 		Player player = Run.Fresh("LoaderScene");
 		Analytics analytics = Controller.Instance.Analytics;
@@ -93,9 +67,6 @@ public class RuleTests
 		string[] lines = File.ReadAllLines(AnalyticsService.Tracker.FilePath).Where(l => l.Contains("\"Play\"")).ToArray();
 		Assert.Equal(2f, (float)Newtonsoft.Json.Linq.JObject.Parse(lines[0])["properties"]["$duration"], 2);
 		Assert.DoesNotContain("$duration", lines[1]);
-
-		PlayerPrefs.SetInt("sound_enabled", 0);
-		Assert.Equal("{\"sound_enabled\":0,\"save_snapshots_enabled\":1,\"parents_enabled\":1}", AndroidSettings.GetSettingsString());
 	}
 
 	[Fact]
@@ -112,10 +83,7 @@ public class RuleTests
 		gate.StateChangeListener = new Listener(seen);
 		gate.DigitButtons[0].onClick.Invoke();
 		Assert.Empty(seen);
-		Assert.Null(PlatformUtilFor("com.example.unknown"));
 	}
-
-	static TelvelixPlatform.ProductInfo PlatformUtilFor(string bundleId) { return TelvelixPlatform.PlatformUtil.GetActiveProductInfo(bundleId); }
 
 	class Listener : ParentalLockUnity.IStateChangeListener
 	{

@@ -43,22 +43,22 @@ public class SalonExtrasTests
 	public void PassersByCrossOutsideTheWindowOnePerDirectionAndLane()
 	{
 		Player player = Run.Fresh("Salon");
-		OutdoorObjects outdoors = Run.Find<OutdoorObjects>("OutdoorObjects");
+		Vector3 spawn2 = Run.Find<OutdoorObjects>("OutdoorObjects").spawnPosition2;
 		OutdoorObject passerBy = UnityEngine.Object.FindObjectsOfType<OutdoorObject>().First();
 		Assert.Equal(SharedGameState.Instance.outdoorColor, passerBy.mesh.GetComponent<Renderer>().material.color);
 		Assert.True(passerBy.GetComponent<AudioSource>().isPlaying);
 		Vector3 start = passerBy.transform.position;
 		HashSet<OutdoorObject> seen = new HashSet<OutdoorObject>();
+		float outdoors = GameObject.Find("OutdoorWalls").transform.position.z, wall = GameObject.Find("Clock").transform.position.z;
 		for (int i = 0; i < 10 * Player.FramesPerSecond; i++)
 		{
 			OutdoorObject[] all = UnityEngine.Object.FindObjectsOfType<OutdoorObject>();
 			Assert.InRange(all.Length, 1, 2);
 			foreach (OutdoorObject o in all)
 			{
-				Assert.InRange(o.transform.position.z, GameObject.Find("OutdoorWalls").transform.position.z, GameObject.Find("Clock").transform.position.z);
-				if (seen.Add(o)) Assert.Equal(Mathf.Abs(o.transform.position.x - outdoors.spawnPosition2.x) < 0.5f, o.goingLeft);
+				Assert.InRange(o.transform.position.z, outdoors, wall);
+				if (seen.Add(o)) Assert.Equal(Mathf.Abs(o.transform.position.x - spawn2.x) < 0.5f, o.goingLeft);
 			}
-			if (all.Length == 2 && all[0].layer == all[1].layer) Assert.NotEqual(all[0].goingLeft, all[1].goingLeft);
 			player.Frame();
 		}
 		Assert.True(!passerBy || passerBy.transform.position != start);

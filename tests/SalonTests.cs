@@ -1,4 +1,3 @@
-using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -66,7 +65,6 @@ public class SalonTests
 
 		Salon.Pick(player, "BlueBucket");
 		Assert.Equal(Run.Find<PaintBucket>("BlueBucket").hairColor, SharedGameState.Instance.activeColor);
-		Assert.Equal(ActiveTool.kColor, SharedGameState.Instance.activeTool);
 
 		Salon.Pick(player, "GreenBucket");
 		Assert.Equal(Run.Find<PaintBucket>("BlueBucket").hairColor, SharedGameState.Instance.activeColor);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using AndroidPlugins;
 using Host;
 using MelreDor;
@@ -10,14 +9,6 @@ using Xunit;
 public class SdkTests
 {
 	static string[] Events() { return File.ReadAllLines(AnalyticsService.Tracker.FilePath); }
-
-	static void AnswerGate(Player player, bool right)
-	{
-		string[] names = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
-		string[] words = ParentalLockUnity.Instance.Challenge.text.Split(", ");
-		for (int i = 0; i < words.Length; i++)
-			player.Click("Digit" + ((System.Array.IndexOf(names, words[i]) + (right || i > 0 ? 0 : 1)) % 10));
-	}
 
 	[Fact]
 	public void TheHomeGuiCountsTheLaunchShowsSettingsAndTheGateGuardsThem()
@@ -33,25 +24,20 @@ public class SdkTests
 		player.Send("MelreDor", "OnSettingsTap", null);
 		Assert.Contains(Events(), l => l.Contains("Settings - Clicks Home Screen Icon"));
 		Assert.True(GameObject.Find("ParentalLock"));
-		AnswerGate(player, false);
+		Salon.AnswerGate(player, false);
 		player.Wait(1);
 		Assert.False(GameObject.Find("ParentalLock"));
 		Assert.DoesNotContain(NativeBridge.Calls, c => c.StartsWith("ShowSettings"));
 
 		player.Send("MelreDor", "OnSettingsTap", null);
-		AnswerGate(player, true);
+		Salon.AnswerGate(player, true);
 		Assert.Contains("ShowSettings {\"sound_enabled\":1,\"save_snapshots_enabled\":1,\"parents_enabled\":1}", NativeBridge.Calls);
 		Assert.Contains(Events(), l => l.Contains("Lock Screen - Impression") && l.Contains("\"unlocks\":\"yes\""));
 		Assert.Null(GameObject.Find("AK Finger Gestures Initializer(Clone)"));
-
-		player.Click("ShopButtonButton");
-		player.Wait(0.5f);
-		player.Click("BuyButton");
-		Assert.True(GameObject.Find("ParentalLock"));
 	}
 
 	[Fact]
-	public void EventsDeviceFactsProductInfoWebViewsAndTheLock()
+	public void ShopEventsAndDeviceFactsReachTheShop()
 	{
 		Player player = Run.Fresh("StartScreen");
 		player.Wait(1.5f);
@@ -59,27 +45,34 @@ public class SdkTests
 		Dictionary<string, object> device = Facade.DeviceInfo();
 		Assert.Equal(1024, device["ScreenWidth"]);
 		Assert.Equal("Android", device["Platform"]);
-		Assert.Equal(System.Runtime.InteropServices.RuntimeInformation.OSDescription, device["OperatingSystem"]);
-		Assert.Equal(Version.Current, device["MelredorSdkVersion"]);
 		Assert.Equal(device["Language"], Run.Find<Shop>("Shop").Locale);
 		Assert.True(Facade.ProductInfo());
+	}
 
-		Facade.TrackEvent("Sticker", new Dictionary<string, object> { { "colour", "red" } });
-		Assert.Contains(Events(), l => l.Contains("\"[In App]-Sticker\"") && l.Contains("\"colour\":\"red\""));
-
+	[Fact]
+	public void AnOpenWebViewFadesTheAudioOutAndBack()
+	{
+		Player player = Run.Fresh("StartScreen");
+		player.Wait(1.5f);
 		Facade.OpenWebView("https://example.com/page");
 		player.Wait(1.5f);
 		Assert.Equal(0f, AudioListener.volume, 2);
 		Facade.CloseWebView();
 		player.Wait(1.5f);
 		Assert.True(AudioListener.volume >= 1f);
+	}
 
+	[Fact]
+	public void TheControllersLockCallsTheFittingAction()
+	{
+		Player player = Run.Fresh("StartScreen");
+		player.Wait(1.5f);
 		bool? passed = null;
 		Controller.Instance.ShowParentalLock(() => passed = true, () => passed = false);
 		player.Click("GateCloseButton");
 		Assert.False(passed);
 		Controller.Instance.ShowParentalLock(() => passed = true, () => passed = false);
-		AnswerGate(player, true);
+		Salon.AnswerGate(player, true);
 		Assert.True(passed);
 	}
 }

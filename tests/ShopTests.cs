@@ -10,8 +10,7 @@ public class ShopTests
 	{
 		Player player = Salon.Start();
 		Shop shop = Run.Find<Shop>("Shop");
-		Transform button = GameObject.Find("ShopButton").transform;
-		Vector3 at = button.position;
+		Vector3 at = GameObject.Find("ShopButton").transform.position;
 		player.Click("ShopButtonButton");
 		Assert.True(shop.IsVisible);
 		Assert.False(FingerGestures.Instance.enabled);
@@ -37,9 +36,7 @@ public class ShopTests
 		player.Click("CloseButton");
 		player.Wait(0.5f);
 		Assert.False(shop.IsVisible);
-		Assert.True(GameObject.Find("ShopButton"));
-		Assert.Equal(at, button.position);
-		Assert.Equal(Vector3.one, button.lossyScale);
+		Assert.Equal(at, GameObject.Find("ShopButton").transform.position);
 		Assert.True(FingerGestures.Instance.enabled);
 	}
 

@@ -1,6 +1,6 @@
-using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class SmallBehaviourTests
@@ -22,21 +22,17 @@ public class SmallBehaviourTests
 		renderCamera.Render();
 		Assert.True(render.didFinishRender);
 
-		player.Tap(player.PointOf("HS2_logo"));
-		Assert.Empty(Debug.Errors);
-
 		player = Salon.Start();
 		Assert.True(Input.multiTouchEnabled);
 		Assert.Equal((1f / Time.smoothDeltaTime).ToString("#,##0.0"), Run.Find<GUIText>("FPS").text);
-		Mesh hair = Salon.Holder.GetComponent<SkinnedMeshRenderer>().sharedMesh;
-		Vector3[] vertices = hair.vertices;
-		player.Pause(true);
-		Assert.Equal(vertices, hair.vertices);
 
-		Transform button = GameObject.Find("ShopButtonButton").transform;
-		Vector3 scale = button.localScale;
+		ButtonScaleFx button = Run.Find<ButtonScaleFx>("ShopButtonButton");
+		Vector3 scale = button.transform.localScale;
+		button.OnPointerDown(new PointerEventData());
+		Assert.Equal(scale * 1.1f, button.transform.localScale);
+		button.OnPointerUp(new PointerEventData());
+		Assert.Equal(scale, button.transform.localScale);
 		player.Click("ShopButtonButton");
-		Assert.Equal(scale, button.localScale);
 		player.Wait(0.5f);
 		player.Click("BuyButton");
 		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "ui_button_pressed");

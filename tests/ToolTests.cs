@@ -17,14 +17,20 @@ public class ToolTests
 		player.Up(0);
 	}
 
+	static Hair Shampoo(Player player, int point)
+	{
+		Salon.Pick(player, "Shampoo");
+		Hair hair = Salon.FrontStrand();
+		Rub(player, Salon.OnScreen(hair, point));
+		return hair;
+	}
+
 	[Fact]
 	public void TheSprayColoursTheStrandsAndTheBubblesUnderIt()
 	{
 		Player player = Salon.Start();
-		Salon.Pick(player, "Shampoo");
-		Hair hair = Salon.FrontStrand();
+		Hair hair = Shampoo(player, 1);
 		Hair far = Salon.Holder.hairs.OrderBy(h => Vector2.Distance(Salon.OnScreen(h, 3), Salon.OnScreen(hair, 3))).Last();
-		Rub(player, Salon.OnScreen(hair, 1));
 		Rub(player, Salon.OnScreen(far, 1));
 		Salon.NextPage(player);
 		Salon.Pick(player, "BlueBucket");
@@ -46,9 +52,7 @@ public class ToolTests
 	public void TheShowerWetsAndRinsesThenTheHandleSwingsBack()
 	{
 		Player player = Salon.Start();
-		Salon.Pick(player, "Shampoo");
-		Hair hair = Salon.FrontStrand();
-		Rub(player, Salon.OnScreen(hair, 2));
+		Hair hair = Shampoo(player, 2);
 		Assert.NotEmpty(hair.shampooParticles);
 
 		Salon.Pick(player, "ShowerHandle");
@@ -102,7 +106,7 @@ public class ToolTests
 		hair.wetFactor = 0.4f;
 		player.Down(0, player.PointOf("WallDryer"));
 		Assert.Equal(ActiveTool.kBlowDry, SharedGameState.Instance.activeTool);
-		Assert.True(GameObject.Find("WallDryer").GetComponent<Animation>().IsPlaying("active"));
+		Assert.True(Run.Find<Animation>("WallDryer").IsPlaying("active"));
 		player.Up(0);
 		Vector2 tip = hair.p[3];
 
@@ -135,9 +139,7 @@ public class ToolTests
 	public void TheTowelWipesTheShampooDriesAndMovesTheStrands()
 	{
 		Player player = Salon.Start();
-		Salon.Pick(player, "Shampoo");
-		Hair hair = Salon.FrontStrand();
-		Rub(player, Salon.OnScreen(hair, 2));
+		Hair hair = Shampoo(player, 2);
 		player.Wait(0.1f);
 		ShampooParticle foam = (ShampooParticle)hair.shampooParticles[0];
 		hair.wetFactor = 0.4f;
