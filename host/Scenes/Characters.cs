@@ -1,6 +1,6 @@
 // The host's character prefabs (Characters/<model>, <model>_low and <model>_Sounds): a head with the
 // face parts and hair strands the code looks up, and the character's animation clips. No art.
-// Its axes are the world's, as the follow animations assume; the face and front strands lie toward +z, the salon camera.
+// Its axes are the world's, as the follow animations assume; the face looks to +z, the salon camera.
 using System.Collections.Generic;
 using UnityEngine;
 
