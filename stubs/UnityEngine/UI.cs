@@ -142,20 +142,14 @@ namespace UnityEngine
 
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
-		object Send(string method, object[] args)
+		public void CallStatic(string method, params object[] args)
 		{
 			Type plugin = typeof(AndroidJavaObject).Assembly.GetTypes()
 				.FirstOrDefault(t => t.GetCustomAttributes(typeof(AndroidJavaPluginAttribute), false).Cast<AndroidJavaPluginAttribute>().Any(a => a.JavaClass == className));
 			System.Reflection.MethodInfo m = plugin?.GetMethods().FirstOrDefault(x => x.IsStatic && x.Name == method && x.GetParameters().Length == args.Length);
-			if (m == null)
-			{
-				Debug.LogWarning("AndroidJavaObject: no Java method " + className + "." + method);
-				return null;
-			}
-			return m.Invoke(null, args);
+			if (m == null) Debug.LogWarning("AndroidJavaObject: no Java method " + className + "." + method);
+			else m.Invoke(null, args);
 		}
-
-		public void CallStatic(string method, params object[] args) { Send(method, args); }
 
 		/// <summary>A Java object field (such as the current activity) is handed out as an object named after it.</summary>
 		public T GetStatic<T>(string field) where T : AndroidJavaObject { return (T)new AndroidJavaObject(className + "." + field); }
