@@ -185,13 +185,11 @@ public class Accessory : MonoBehaviour {
 	void updateAccessory() {
 		Vector3 pos = hairObjectToFollow.customLineRenderer.transform.TransformPoint(hairObjectToFollow.customLineRenderer.m_Points[pointIndex].position + positionOffset);
 		pos.z = zOffset;
-		// For back hair the depth is computed but the position is not written; only rotation
-		// follows the strand.
+		// Back hair sits a little deeper.
 		if(belongsToBackHair) {
 			pos.z = pos.z - 0.12f;
-		} else {
-			this.gameObject.transform.position = pos;
 		}
+		this.gameObject.transform.position = pos;
 		this.gameObject.transform.rotation = Quaternion.Euler(0, 0, hairRotation() - initialAngle);
 	}
 	

@@ -13,12 +13,12 @@ public class AndroidBackButton : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// GetKey stays true while the key is held, so this stops the scene load from repeating.
+		// Once the scene load has started, later presses are ignored.
 		if(didExit){
 			return;
 		}
 
-		if (Input.GetKey(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			if(shop == null || !shop.IsVisible){
 				didExit = true;

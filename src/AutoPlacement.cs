@@ -15,7 +15,7 @@ public class AutoPlacement : MonoBehaviour
 		Vector2 temp = new Vector3(pos.x, Screen.height - pos.y);
 		
 		Ray ray = Camera.main.ScreenPointToRay(temp);
-		float z = Camera.main.transform.position.z - this.gameObject.transform.position.z;
+		float z = Mathf.Abs(Camera.main.transform.position.z - this.gameObject.transform.position.z);
 		this.gameObject.transform.position = ray.GetPoint(z);
 	}
 }

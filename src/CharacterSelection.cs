@@ -141,9 +141,9 @@ public class CharacterSelection : MonoBehaviour
     void DetectSideSwipe(Vector2 fingerPos)
     {
         float distance = startPosition.x - fingerPos.x;
-        // The threshold is in screen pixels, so almost any horizontal movement counts as a swipe.
+        // The threshold is in screen pixels, the same 10 under which a touch counts as a tap.
         // Ending left of the start goes back one page.
-        float directionThreshold = 0.05f;
+        float directionThreshold = 10f;
         
         if (distance > directionThreshold)
         {
@@ -207,6 +207,11 @@ public class CharacterSelection : MonoBehaviour
         GameObject myGameObject = (GameObject)photos[currentPage];
 
         CharacterPhoto cp = (CharacterPhoto)myGameObject.GetComponent("CharacterPhoto");
+        SharedGameState.Instance.setCharacterName(cp.model);
+        if (SharedGameState.Instance.shouldUseLowPolyCharacters())
+            SharedGameState.Instance.currentHaircut = cp.haircutLow;
+        else
+            SharedGameState.Instance.currentHaircut = cp.haircut;
         
         // iTween treats z = 1 as one full turn. On completion it calls LoadLevel by name on this
         // object, so renaming that method breaks the scene change.

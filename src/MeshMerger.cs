@@ -47,7 +47,7 @@ public class MeshMerger : MonoBehaviour
 		var bindPoses = new Matrix4x4[meshFilters.Length];
 		var boneWeights = new BoneWeight[verts];
 		var triangles = new int[tris];
-		var uv = new Vector2[uvCount];
+		var uv = new Vector2[verts];
 		
 		Color32[] colors = new Color32[verts]; 
 		int vertIndex = 0;
@@ -59,6 +59,8 @@ public class MeshMerger : MonoBehaviour
 
 		foreach (MeshFilter f in meshFilters)
 		{
+			// Colours and UVs start at this mesh's first vertex, so a mesh without them leaves a gap.
+			curColor = uvIndex = vertIndex;
 			foreach (int tri in f.mesh.triangles)
 			{
 				// Indices are shifted by the vertices already copied: after a first mesh of 24

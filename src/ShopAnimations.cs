@@ -51,7 +51,7 @@ public class ShopAnimations : MonoBehaviour
     Action         completion       = null;
     ParticleSystem particles        = null;
 
-    void Start() 
+    void Awake() 
     {
         originalPosition = gameObject.transform.localPosition;
         // Captured once. Each animation first resets to these values, so an interrupted tween does
@@ -145,12 +145,11 @@ public class ShopAnimations : MonoBehaviour
 
     void OnAnimationCompletion() 
     {
+        // Idle is set before the completion runs, so the completion may start the next animation.
+        state = AnimationState.Idle;
         if (completion != null) {
             completion();
         }
-        // Idle is set only after the completion returns, so the completion runs while the state is
-        // still Animating.
-        state = AnimationState.Idle;
     }
 
     void RestorePositionAndScale() 
@@ -164,8 +163,10 @@ public class ShopAnimations : MonoBehaviour
         var cam = Camera.main;
         if (cam != null) {
             // Bottom centre of the screen in pixels, for example (540, 0, 0) on a 1080-wide
-            // screen. Without a main camera the result is (0, 0, 0).
-            return cam.ViewportToScreenPoint(new Vector3(0.5f, 0f, 0f));
+            // screen, in the parent's space as the tweens are local. Without a main camera the
+            // result is (0, 0, 0).
+            Vector3 bottomCentre = cam.ViewportToScreenPoint(new Vector3(0.5f, 0f, 0f));
+            return transform.parent != null ? transform.parent.InverseTransformPoint(bottomCentre) : bottomCentre;
         }
         return Animation.Move.Value;
     }

@@ -168,6 +168,7 @@ public class StartScreenController : MonoBehaviour
             else if (homeButtonDownFingerIndex == fingerIndex)
             {
                 ResetHomeButton();
+                shop.IgnoresTouch = false;
             }
             homeButtonDown = false;
         }
@@ -401,7 +402,7 @@ public class StartScreenController : MonoBehaviour
 	{
         if (isTransitioning)
             return;
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			// In the character view, back closes the shop or returns to the play button. On the
 			// play button view it quits once the collider is on.

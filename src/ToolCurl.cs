@@ -50,6 +50,7 @@ public class ToolCurl : ToolCurlStraightenFrizz {
 		}
 		
 		if (grabbedIndex < 0) {
+			hair.wasGrabbedLastFrame = false;
 			return;
 		}
 		

@@ -54,7 +54,9 @@ public class ToolGroupPaintBuckets : ToolGroup {
 	
 	void HighlightBucket (PaintBucket bucket)
 	{
-
+		if (bucket == null) {
+			return;
+		}
 		bucket.SelectColor ();
 		selectedBucket = bucket;
 		
@@ -75,7 +77,7 @@ public class ToolGroupPaintBuckets : ToolGroup {
 
 	public override GameObject currentToolHolder ()
 	{
-		return selectedBucket.gameObject;
+		return selectedBucket != null ? selectedBucket.gameObject : null;
 	}
 	
 	public override void OnFreemiumStateChange (FreemiumState state)

@@ -52,6 +52,7 @@ public class ToolStraighten : ToolCurlStraightenFrizz
 		}
 		if (grabbedIndex < 0)
 		{
+			hair.wasGrabbedLastFrame = false;
 			return;
 		}
 		hair.wasGrabbedLastFrame = true;

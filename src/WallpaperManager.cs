@@ -25,6 +25,12 @@ public class WallpaperManager : MonoBehaviour {
 	
 	private bool canCancel = true;
 	private int materialIndex = 1;
+	private Coroutine textureChange;
+	
+	void OnDestroy()
+	{
+		resetWebcam();
+	}
 	
 	// Use this for initialization
 	void Start ()
@@ -71,6 +77,8 @@ public class WallpaperManager : MonoBehaviour {
 		
 		resetPhotorollTexture();
 		resetWebcam();
+		// Update sets the matrix only for the webcam and the photo roll, so a preset starts plain.
+		wallpaperMaterial.SetMatrix("_Rotation", Matrix4x4.identity);
 		
 		wallpaperState = newState;
 	}
@@ -187,12 +195,11 @@ public class WallpaperManager : MonoBehaviour {
 		//Prevent Double Corutine
 		if(isAnimating)
 		{
-			// The coroutine was started by enumerator, so stopping it by name may not end it.
-			StopCoroutine("animatedTextureChange");
+			StopCoroutine(textureChange);
 		}
 		
 		isAnimating = true;
-		StartCoroutine(animatedTextureChange());
+		textureChange = StartCoroutine(animatedTextureChange());
 	}
 	
 	IEnumerator animateWallpaperUp()
@@ -269,7 +276,7 @@ public class WallpaperManager : MonoBehaviour {
 	
 	private void Update()
 	{
-		// Preset wallpapers keep whatever matrix was last set.
+		// Preset wallpapers keep the plain matrix set when the state changed.
 		if (webcamTexture == null && photoRollTexture == null) return;
 		
 		float angle = 0.0f;

@@ -36,12 +36,17 @@ public class AccessoryTests
 		Assert.Contains(accessory, hair.accessories.Cast<Accessory>());
 		Assert.NotNull(bows.currentGameObject);
 		Assert.NotEqual(bow, bows.currentGameObject);
+		Hair back = Salon.Holder.hairs.First(h => h.isBackHair);
+		GameObject backBow = bows.currentGameObject;
+		Carry(player, backBow, () => back.transform.TransformPoint(back.p[2]));
+		Assert.Equal(back.transform, backBow.transform.parent);
 
-		Vector3 before = bow.transform.position;
+		Vector3 before = bow.transform.position, backBefore = backBow.transform.localPosition;
 		Salon.Holder.hairs.ToList().ForEach(h => { h.goDownFramesLeft = 10; });
 		Salon.Holder.hairUpdates = 10;
 		player.Wait(0.3f);
 		Assert.NotEqual(before, bow.transform.position);
+		Assert.NotEqual(backBefore, backBow.transform.localPosition);
 
 		GameObject hat = box.freeAccessoryGroups[1].currentGameObject;
 		Carry(player, hat, () => GameObject.Find("HatsCollider").transform.position);

@@ -67,6 +67,10 @@ public class PhotoBoothTests
 		player.Wait(1.2f);
 		WebCamTexture webcam = Assert.IsType<WebCamTexture>(wallpaper.mainTexture);
 		Assert.True(webcam.isPlaying);
+		player.Tap(player.PointOf("Wallpaper"));
+		player.Wait(1.2f);
+		Assert.False(webcam.isPlaying);
+		Assert.Equal(1f, wallpaper.GetMatrix("_Rotation")[0, 0]);
 
 		Texture2D picture = new Texture2D(40, 30);
 		File.WriteAllBytes(Path.Combine(Gallery, "picture.png"), picture.EncodeToPNG());
@@ -74,6 +78,11 @@ public class PhotoBoothTests
 		player.Wait(1.2f);
 		Texture2D shown = Assert.IsType<Texture2D>(wallpaper.mainTexture);
 		Assert.Equal(40, shown.width);
+
+		player.Tap(player.PointOf("Webcam"));
+		player.Wait(1.2f);
+		webcam = Assert.IsType<WebCamTexture>(wallpaper.mainTexture);
+		player.Start("StartScreen");
 		Assert.False(webcam.isPlaying);
 	}
 

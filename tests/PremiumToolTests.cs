@@ -43,6 +43,16 @@ public class PremiumToolTests
 		Hold(player, Salon.OnScreen(hair, 1), 0.5f);
 		Assert.True(hair.curlFactor < curl);
 
+		hair.curlFactor = 0.5f;
+		Vector3 p = hair.p[1];
+		player.Down(0, Salon.OnScreen(hair, 1));
+		player.Move(0, Salon.OnScreen(hair, 1) + new Vector2(1, 0), 2);
+		player.Move(0, Camera.main.WorldToScreenPoint(hair.transform.TransformPoint(p + new Vector3(0.6f, 0, 0))), 1);
+		curl = hair.curlFactor;
+		player.Move(0, Camera.main.WorldToScreenPoint(hair.transform.TransformPoint(p + new Vector3(0.3f, 0, 0))), 20);
+		player.Up(0);
+		Assert.Equal(curl, hair.curlFactor);
+
 		Salon.Pick(player, "Frizzer");
 		Hold(player, Salon.OnScreen(hair, 1), 0.5f);
 		Assert.True(hair.frizzFactor > 0.1f);

@@ -19,7 +19,7 @@ public class SalonExtrasTests
 		player = Salon.Start();
 		player.Click("ShopButtonButton");
 		player.Wait(0.5f);
-		player.Frame(KeyCode.Escape);
+		for (int i = 0; i < 30; i++) player.Frame(KeyCode.Escape);
 		player.Wait(0.5f);
 		Assert.False(Run.Find<Shop>("Shop").IsVisible);
 		Assert.Equal("Salon", Engine.ActiveScene);

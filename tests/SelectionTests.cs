@@ -16,7 +16,10 @@ public class SelectionTests
 		player.Wait(2);
 		Assert.Equal(0f, X("Character2"), 1);
 
-		player.Tap(player.PointOf("Character2"));
+		Vector2 at = player.PointOf("Character2");
+		player.Drag(at, at + new Vector2(3, 0), 2);
+		Assert.Equal("Mac", SharedGameState.Instance.currentCharacterName);
+		Assert.Equal("Mac_Default", SharedGameState.Instance.currentHaircut);
 		player.Wait(0.3f);
 		Assert.NotEqual(0f, GameObject.Find("Character2").transform.rotation.eulerAngles.z, 1);
 		player.Wait(1);

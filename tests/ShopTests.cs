@@ -14,6 +14,8 @@ public class ShopTests
 		player.Click("ShopButtonButton");
 		Assert.True(shop.IsVisible);
 		Assert.False(FingerGestures.Instance.enabled);
+		Assert.Equal(Screen.width / 2f, shop.transform.position.x, 1);
+		Assert.True(shop.transform.position.y < Screen.height / 2f);
 		player.Wait(0.5f);
 		Assert.False(GameObject.Find("ShopButton"));
 		Assert.Equal("Unlock everything in the salon!", Run.Find<UnityEngine.UI.Text>("BoxText").text);

@@ -43,16 +43,19 @@ public class StartScreenTests
 		Assert.True(Run.Find<GUITexture>("HomeButtonHigh").enabled);
 
 		Shop shop = Run.Find<Shop>("Shop");
+		player.Drag(player.PointOf("HomeButtonHigh"), new Vector2(512, 700), 5);
+		Assert.False(shop.IgnoresTouch);
 		player.Click("ShopButtonButton");
 		player.Wait(0.5f);
-		player.Frame(KeyCode.Escape);
+		for (int i = 0; i < 30; i++) player.Frame(KeyCode.Escape);
 		player.Wait(0.5f);
 		Assert.False(shop.IsVisible);
 		Assert.False(cameraGroup.isPlaying);
 
 		player.Frame(KeyCode.Escape);
 		Assert.True(cameraGroup.IsPlaying("StartScreenCameraToPlayButton"));
-		player.Wait(2);
+		for (int i = 0; i < 120; i++) player.Frame(KeyCode.Escape);
+		player.Frame();
 		Assert.False(player.Quit);
 
 		player.Frame(KeyCode.Escape);

@@ -11,7 +11,10 @@ namespace Host
 
 		static Shop Shop()
 		{
-			GameObject root = Build.Object("Shop");
+			// A screen-space canvas: its world units are screen pixels, and the shop sits at its centre.
+			GameObject canvas = Build.Object("ShopCanvas", null, Screen.width / 2f, Screen.height / 2f);
+			canvas.Add<Canvas>();
+			GameObject root = Build.Object("Shop", canvas);
 			Build.Object("EventSystem", root).Add<EventSystem>();
 			Shop shop = root.Add<Shop>();
 			root.Add<ShopAnimations>();

@@ -49,7 +49,7 @@ namespace MelreDor {
 		{
 			if (ForParentsEnabled) {
                 DebugUtil.Log("Parents -> Turn Content on " + ((animated == true) ? "animated" : string.Empty));
-				Controller.Instance.Native.HideParentsTile (animated);
+				Controller.Instance.Native.ShowTile ("parents", animated);
 			}
 		}
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: cameras, renderers, meshes, materials, textures, GUI and particles (nothing is drawn).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -217,7 +218,9 @@ namespace UnityEngine
 		}
 
 		public bool SetPass(int pass) { return true; }
-		public void SetMatrix(string property, Matrix4x4 matrix) { }
+		readonly Dictionary<string, Matrix4x4> matrices = new Dictionary<string, Matrix4x4>();
+		public void SetMatrix(string property, Matrix4x4 matrix) { matrices[property] = matrix; }
+		public Matrix4x4 GetMatrix(string property) { return matrices.TryGetValue(property, out Matrix4x4 m) ? m : Matrix4x4.identity; }
 	}
 
 	public class Texture : Asset
@@ -326,6 +329,7 @@ namespace UnityEngine
 
 		public RenderTexture(int width, int height, int depth) { w = width; h = height; }
 		public static RenderTexture GetTemporary(int width, int height, int depth, RenderTextureFormat format) { return new RenderTexture(width, height, depth); }
+		public static void ReleaseTemporary(RenderTexture texture) { }
 	}
 
 	public struct WebCamDevice

@@ -43,6 +43,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static Touch[] touches = new Touch[0];
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled = true;
@@ -50,12 +51,15 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return button == 0 && mouseDown; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
 		public static void Set(Touch[] current, bool mouseButton, Vector3 mouse, params KeyCode[] pressed)
 		{
 			touches = multiTouchEnabled ? current : current.Take(1).ToArray();
 			mouseDown = mouseButton;
 			mousePosition = mouse;
+			keysDown.Clear();
+			foreach (KeyCode k in pressed) if (!keys.Contains(k)) keysDown.Add(k);
 			keys.Clear();
 			foreach (KeyCode k in pressed) keys.Add(k);
 		}
