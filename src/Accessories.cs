@@ -488,7 +488,7 @@ public class Accessories : MonoBehaviour,IFreemiumStateListener {
 				Quaternion targetRotation = Quaternion.Euler(Vector3.zero);
 				// Turns a fresh item upright by at most 8 degrees per frame.
 				activeAccessory.transform.rotation = Quaternion.RotateTowards(startRotation, targetRotation, 8.0f);
-				if(activeAccessory.transform.rotation.z < 0.001f) {
+				if(Mathf.Abs(activeAccessory.transform.rotation.z) < 0.001f) {
 					shouldRotate = false;
 				}
 			}

@@ -30,6 +30,7 @@ public class ButtonListener : MonoBehaviour
 
 	void OnDisable()
 	{
+		StopAllCoroutines();
 		FingerGestures.OnFingerDown -= FingerGestures_OnFingerDown;
 		FingerGestures.OnFingerUp -= FingerGestures_OnFingerUp;
 		FingerGestures.OnFingerMove -= FingerGestures_OnFingerMove;

@@ -52,12 +52,10 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
         characterAnimation = character.GetComponent("CharacterAnimation") as CharacterAnimation;
     }
 
-    private void OnDisable() {
+    void OnDestroy() {
+        // Start subscribes once, so the handlers stay until the holder is gone.
         SharedGameState.Instance.ChangedActiveTool -= new SharedGameState.ChangedToolEventHandler (OnChangedActiveTool);
         SharedGameState.Instance.FreemiumStateChange -= OnFreemiumStateChange;
-    }
-
-    void OnDestroy() {
         vertices = null;
         uv = null;
         colors = null;
@@ -235,13 +233,13 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
         // SetupHair to have filled hairs first.
         if (UnityEngine.Random.value > 0.8)
         {
-            int hairIndex = (int)(UnityEngine.Random.value * hairCount);
+            int hairIndex = UnityEngine.Random.Range(0, hairCount);
             hairs[hairIndex].UpdateWetParticle();
         }
 
         if (UnityEngine.Random.value > 0.9)
         {
-            int hairIndex = (int)(UnityEngine.Random.value * hairCount);
+            int hairIndex = UnityEngine.Random.Range(0, hairCount);
             hairs[hairIndex].PlayShampooParticle();
         }
         

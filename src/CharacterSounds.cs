@@ -11,7 +11,7 @@ public class CharacterSounds : MonoBehaviour
 	
 	private void OnEnable()
 	{
-		soundSource = gameObject.AddComponent<AudioSource>();
+		if (soundSource == null) soundSource = gameObject.AddComponent<AudioSource>();
 	}
 	
 	private void PlaySound(string clipName)
@@ -68,7 +68,7 @@ public class CharacterSounds : MonoBehaviour
 			soundSource.Stop();
 		}
 		
-		StopCoroutine("playSoundInfo");
+		StopAllCoroutines();
 		StartCoroutine(playSoundInfo(playSound));
 	}
 	

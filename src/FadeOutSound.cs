@@ -53,8 +53,7 @@ public class FadeOutSound : MonoBehaviour
 	
 	public void Cancel()
 	{
-		StopCoroutine("tickFade");
-		StopCoroutine("tickFadeIn");
+		StopAllCoroutines();
 	}
 	
 	IEnumerator tickFade(float totalTime)

@@ -24,8 +24,8 @@ public class FullscreenQuad : MonoBehaviour
 		color.a = alpha;
 		GL.PushMatrix();
 		
-		m_Material.SetPass(0);
 		m_Material.color = color;
+		m_Material.SetPass(0);
 
 		GL.LoadPixelMatrix();
 		GL.Viewport(new Rect(0, 0, Screen.width, Screen.height));

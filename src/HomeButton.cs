@@ -50,6 +50,7 @@ public class HomeButton : MonoBehaviour
 
 		void OnDisable ()
 		{
+				StopAllCoroutines ();
 				FingerGestures.OnFingerDown -= HandleFingerGesturesOnFingerDown;
 				FingerGestures.OnFingerUp -= HandleFingerGesturesOnFingerUp;
 		}

@@ -44,6 +44,8 @@ public class PhotoRenderer : MonoBehaviour, IFreemiumStateListener {
         }
         Destroy(renderNode);
 
+        foreach (RenderTexture texture in renderTextures)
+            RenderTexture.ReleaseTemporary(texture);
         renderTextures.Clear();
         characterPhotos.Clear();
         renderTextures = null;

@@ -36,6 +36,7 @@ public class Screenshot : MonoBehaviour
 		Texture2D texture2D = new Texture2D(width, height, TextureFormat.RGB24, mipmap: false);
 		texture2D.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
 		byte[] bytes = texture2D.EncodeToPNG();
+		Destroy(texture2D);
 		File.WriteAllBytes(text2, bytes);
 		// Hands the temp PNG to an Android gallery plugin along with the current activity. The
 		// temp file is deleted after the call returns.

@@ -43,9 +43,8 @@ public class SetupScene : MonoBehaviour {
 		th.toolsTable = tableScript;
 		
 		GameObject debugGO = GameObject.Find("Debug");
-		// SaveHair is only added when the Debug object is active; Find throws if that object is
-		// missing.
-		if (debugGO.activeSelf) {
+		// SaveHair is only added when the Debug object is active; Find returns null otherwise.
+		if (debugGO != null) {
 			debugGO.AddComponent<SaveHair>();
 		}
 	}

@@ -52,9 +52,6 @@ public class ToolGrow : ToolImplementation
 					hair.length -= 0.03f;
 				}
 				hair.UpdateColors();
-				// isShaved is cleared on every regrow step, so a second frame takes the normal
-				// growth branch.
-				hair.isShaved = false;
 				hair.growFrame = 10;
 				hair.ensureMinimumLength();
 				hair.updateCurlFactor();

@@ -40,7 +40,7 @@ public class ToolsTable : MonoBehaviour, IFreemiumStateListener {
 		SelectToolInActiveGroup();
 	}
 	
-	void OnDisable()
+	void OnDestroy()
 	{
 		SharedGameState.Instance.FreemiumStateChange -= OnFreemiumStateChange;
 	}

@@ -79,6 +79,11 @@ public class ToolsTableButton : MonoBehaviour
 			isHighlighted = false;
 			DidSelectButton();
 		}
+		else if (isHighlighted)
+		{
+			ButtonNormal();
+			isHighlighted = false;
+		}
 		touchInside = false;
 	}
 

@@ -59,9 +59,10 @@ public class TouchHandler : MonoBehaviour {
 
 	/// <summary>
 	/// Unsubscribing here pairs with the delayed subscription; if disabled within 0.3 s, the
-	/// coroutine stops and nothing is left attached.
+	/// coroutine is stopped and nothing is left attached.
 	/// </summary>
 	void OnDisable () {
+		StopAllCoroutines();
 		FingerGestures.OnFingerUp -= onTouchUp;
 		FingerGestures.OnFingerDown -= onTouchBegan;
 		FingerGestures.OnFingerMove -= onTouchMoved;
