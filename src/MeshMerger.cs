@@ -26,14 +26,12 @@ public class MeshMerger : MonoBehaviour
 		int verts = 0;
 		int normals = 0;
 		int tris = 0;
-		int uvCount = 0;
 		
 		foreach (MeshFilter f in meshFilters)
 		{
 			verts += f.mesh.vertices.Length;
 			normals += f.mesh.normals.Length;
 			tris += f.mesh.triangles.Length;
-			uvCount += f.mesh.uv.Length;
 			
 			if (material == null)
 			{
